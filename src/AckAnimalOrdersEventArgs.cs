@@ -1,0 +1,46 @@
+/// <summary>
+/// 业务消息定义:新一场转转(DEBUG)
+/// </summary>
+public class AckAnimalOrdersEventArgs : NetMessage
+{
+    /// <summary>
+    /// This debug message has no Load override, so only the header is read and these fields keep
+    /// their defaults or cleared values.
+    /// </summary>
+    public int LightPointer;
+    public int AnimalPointer;
+    public AnimalType[] Animals = new AnimalType[24];
+    public LightColor[] Colors = new LightColor[24];
+
+    public override ushort Command
+    {
+        get
+        {
+            return (ushort)BusinessCommand.B2C_EVENT_ANIMAL_ORDERS;
+        }
+    }
+
+    public static void Register()
+    {
+        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.B2C_EVENT_ANIMAL_ORDERS, AckAnimalOrdersEventArgs.NewMessage);
+    }
+
+    private static NetMessage NewMessage()
+    {
+        return new AckAnimalOrdersEventArgs();
+    }
+
+    /// <summary>
+    /// Resets both pointers to zero and every animal and color entry to INVALID.
+    /// </summary>
+    public void Clear()
+    {
+        LightPointer = 0;
+        AnimalPointer = 0;
+        for (int i = 0; i < 24; i++)
+        {
+            Animals[i] = AnimalType.INVALID;
+            Colors[i] = LightColor.INVALID;
+        }
+    }
+}

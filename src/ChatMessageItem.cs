@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Chat bubble that hides itself three seconds after each message. A new message restarts the
+/// timer.
+/// </summary>
+public class ChatMessageItem : MonoBehaviour
+{
+    public UILabel MessageLabel;
+
+    Countdown mCountdown = new Countdown();
+
+    public void ShowMessage(string text)
+    {
+        gameObject.SetActiveRecursively(true);
+        MessageLabel.text = text;
+        mCountdown.Restart(3.0f, HideMessage);
+    }
+
+    public void HideMessage()
+    {
+        gameObject.SetActiveRecursively(false);
+    }
+
+    void Update()
+    {
+        mCountdown.Update(Time.deltaTime);
+    }
+}

@@ -1,0 +1,159 @@
+using UnityEngine;
+using System;
+
+public class NetBuffer 
+{
+    public delegate void MessageHandler(NetMessage message);
+
+    private byte[] mCache;
+
+    private byte[] mSizeBuffer;
+
+    private int mCacheSize;
+
+    private BufferStream mStream;
+
+    /// <summary>
+    /// constructor
+    /// </summary>
+    /// <param name="bufferSize"></param>
+    public NetBuffer(int bufferSize = 1024 * 1024 * 1) 
+    {
+        mCache = new byte[bufferSize];
+        mStream = new BufferStream(mCache);
+        mSizeBuffer = new byte[4];
+    }
+
+    /// <summary>
+    /// Append received data and dispatch every complete message
+    /// </summary>
+    /// <param name="data"></param>
+    /// <param name="size"></param>
+    /// <param name="handler"></param>
+    public void AppendData(byte[] data, int size, MessageHandler handler) 
+    {
+        int ds = 0;
+        if (mCacheSize > 0) 
+        {
+            mStream.RewindBuffer(mCache, 0, mCacheSize);
+            int ss = 4;
+            //Get message size
+            if (mCacheSize >= 4)
+            {
+                ss = (int)mStream.ReadUInt32();
+            }
+            else if (mCacheSize + size >= 4)
+            {
+                //Realy this is rare
+                Buffer.BlockCopy(mCache, 0, mSizeBuffer, 0, mCacheSize);
+                Buffer.BlockCopy(data, 0, mSizeBuffer, mCacheSize, 4 - mCacheSize);
+                ss = BitConverter.ToInt32(mSizeBuffer, 0);
+            }
+            else
+            {
+                Buffer.BlockCopy(data, 0, mCache, mCacheSize, size);
+                mCacheSize += size;
+                return;
+            }
+
+            if (ss < NetMessage.MIN_MESSAGE_SIZE || ss > mCache.Length)
+            {
+                throw new Exception("Incorrect data received from network!");
+            }
+
+            //Copy message data bytes
+            int length = ss - mCacheSize;
+            if (length > size)
+            {
+                length = size;
+            }
+            Buffer.BlockCopy(data, 0, mCache, mCacheSize, length);
+            ds = length;
+            mCacheSize += length;
+            //Real read message
+            if (mCacheSize >= ss)
+            {
+                mStream.RewindBuffer(mCache, 0, mCacheSize);
+                NetMessage message = ReadMessage();
+                mCacheSize = 0;
+                if (handler != null && message != null)
+                {
+                    handler(message);
+                }
+            }
+        }
+
+        if (ds < size)
+        {
+            Buffer.BlockCopy(data, ds, mCache, mCacheSize, size - ds);
+            mStream.RewindBuffer(mCache, 0, mCacheSize + size - ds);
+            while (true) 
+            {
+                NetMessage message = ReadMessage();
+                if (message == null)
+                {
+                    break;
+                }
+
+                if (handler != null)
+                {
+                    handler(message);
+                }
+            }
+
+            //here is the left stream data
+            if (mStream.LeftDataSize > 0) 
+            {
+                mCacheSize = mStream.LeftDataSize;
+                Buffer.BlockCopy(data, size - mCacheSize, mCache, 0, mCacheSize);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Read a message data
+    /// </summary>
+    /// <returns>message data</returns>
+    private NetMessage ReadMessage() 
+    {
+        NetMessage message = null;
+
+        if (mStream.LeftDataSize >= NetMessage.MIN_MESSAGE_SIZE) 
+        {
+            int ops = mStream.Position;
+            int size = (int)mStream.ReadUInt32();
+            if (size < NetMessage.MIN_MESSAGE_SIZE || size > mStream.Buffer.Length)
+            {
+                throw new Exception("Incorrect data received from network!");
+            }
+            if (mStream.LeftDataSize + 4 >= size) 
+            {
+                uint magic = mStream.ReadUInt32();
+                if (magic != NetMessage.MAGIC_KEY)
+                {
+                    throw new Exception("Incorrect data received from network!");
+                }
+                ushort type = mStream.ReadUInt16();
+                ushort command = mStream.ReadUInt16();
+                mStream.Position = ops;
+                message = NetMessageFactory.Instance.CreateMessage(command);
+                if (message != null)
+                {
+                    message.Load(mStream);
+                    mStream.Position = ops + size;
+                }
+                else
+                {
+                    mStream.Position = ops + size;
+                    Debug.Log(string.Format("Unknown Command:{0}", command));
+                }
+            }
+            else 
+            {
+                mStream.Position = ops;
+            }
+        }
+
+        return message;
+    }
+}

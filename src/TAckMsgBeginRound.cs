@@ -1,0 +1,86 @@
+/// <summary>
+/// 业务消息定义:新一轮动物转转
+/// </summary>
+public class TAckMsgBeginRound : NetMessage
+{
+    public uint Gold;
+    public uint Money;
+    public uint Reward;
+    public uint Timeout;
+    public uint[] TotalTypeChip = new uint[15];
+    public uint[] TotalTypeChipFake = new uint[15];
+    public uint[] Rate = new uint[15];
+    public LightColor[] LightArray = new LightColor[24];
+    
+    public override ushort Command
+    {
+        get
+        {
+            return (ushort)BusinessCommand.S2C_BEGIN_ROUND;
+        }
+    }
+
+    public static void Register()
+    {
+        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.S2C_BEGIN_ROUND, TAckMsgBeginRound.NewMessage);
+    }
+
+    private static NetMessage NewMessage()
+    {
+        return new TAckMsgBeginRound();
+    }
+
+    /// <summary>
+    /// Resets the values and fills all 24 lights with INVALID, so stale colors from a previous
+    /// round are not shown.
+    /// </summary>
+    public void Clear()
+    {
+        Gold = 0;
+        Money = 0;
+        Reward = 0;
+        Timeout = 0;
+        for (int i = 0; i < (int)SlotType.MAX; i++)
+        {
+            TotalTypeChip[i] = 0;
+            TotalTypeChipFake[i] = 0;
+            Rate[i] = 0;
+        }
+        for (int i = 0; i < 24; i++)
+        {
+            LightArray[i] = LightColor.INVALID;
+        }
+    }
+
+    /// <summary>
+    /// Wire order: four 4-byte currency and timeout values, two arrays of SlotType.MAX 4-byte chip
+    /// totals, SlotType.MAX single-byte rates, then 24 light color bytes.
+    /// </summary>
+    public override void Load(BufferStream stream)
+    {
+        base.Load(stream);
+
+        Gold = stream.ReadUInt32();
+        Money = stream.ReadUInt32();
+        Reward = stream.ReadUInt32();
+        Timeout = stream.ReadUInt32();
+
+        for (int i = 0; i < (int)SlotType.MAX; i++)
+        {
+            TotalTypeChip[i] = stream.ReadUInt32();
+        }
+        for (int i = 0; i < (int)SlotType.MAX; i++)
+        {
+            TotalTypeChipFake[i] = stream.ReadUInt32();
+        }
+        for (int i = 0; i < (int)SlotType.MAX; i++)
+        {
+            // Each rate occupies one byte on the wire, although it is stored as a uint.
+            Rate[i] = stream.ReadByte();
+        }
+        for (int i = 0; i < 24; i++)
+        {
+            LightArray[i] = (LightColor)stream.ReadByte();
+        }
+    }
+}

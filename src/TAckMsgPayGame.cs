@@ -1,0 +1,72 @@
+/// <summary>
+/// 业务消息定义:下注返回
+/// </summary>
+public class TAckMsgPayGame : NetMessage
+{
+    public uint Gold;
+    public uint Money;
+    public uint Reward;
+    public uint[] Slot = new uint[15];
+    public uint[] Total = new uint[15];
+    public uint[] TotalFake = new uint[15];
+    
+    public override ushort Command
+    {
+        get
+        {
+            return (ushort)BusinessCommand.S2C_PAY_GAME;
+        }
+    }
+
+    /// <summary>
+    /// Zeroes the currency values and the first SlotType.MAX entries of each per-slot array so the
+    /// instance can be reused.
+    /// </summary>
+    public void Clear()
+    {
+        Gold = 0;
+        Money = 0;
+        Reward = 0;
+        for (int i = 0; i < (int)SlotType.MAX; i++)
+        {
+            Slot[i] = 0;
+            Total[i] = 0;
+            TotalFake[i] = 0;
+        }
+    }
+
+    public static void Register()
+    {
+        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.S2C_PAY_GAME, TAckMsgPayGame.NewMessage);
+    }
+
+    private static NetMessage NewMessage()
+    {
+        return new TAckMsgPayGame();
+    }
+
+    /// <summary>
+    /// Wire order is three 4-byte currency values, then three arrays of SlotType.MAX 4-byte entries
+    /// each: per-slot own bets, per-slot totals, then per-slot displayed totals.
+    /// </summary>
+    public override void Load(BufferStream stream)
+    {
+        base.Load(stream);
+
+        Gold = stream.ReadUInt32();
+        Money = stream.ReadUInt32();
+        Reward = stream.ReadUInt32();
+        for (int i = 0; i < (int)SlotType.MAX; i++)
+        {
+            Slot[i] = stream.ReadUInt32();
+        }
+        for (int i = 0; i < (int)SlotType.MAX; i++)
+        {
+            Total[i] = stream.ReadUInt32();
+        }
+        for (int i = 0; i < (int)SlotType.MAX; i++)
+        {
+            TotalFake[i] = stream.ReadUInt32();
+        }
+    }
+}

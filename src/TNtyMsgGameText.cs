@@ -1,0 +1,34 @@
+/// <summary>
+/// 业务消息定义:通知游戏内提示
+/// </summary>
+public class TNtyMsgGameText : NetMessage
+{
+    public string Content = string.Empty;
+
+    public override ushort Command
+    {
+        get
+        {
+            return (ushort)BusinessCommand.B2C_GAME_TEXT;
+        }
+    }
+
+    public static void Register()
+    {
+        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.B2C_GAME_TEXT, TNtyMsgGameText.NewMessage);
+    }
+
+    private static NetMessage NewMessage()
+    {
+        return new TNtyMsgGameText();
+    }
+
+    /// <summary>
+    /// The body is a single short string following the header.
+    /// </summary>
+    public override void Load(BufferStream stream)
+    {
+        base.Load(stream);
+        Content = stream.ReadShortString();
+    }
+}

@@ -1,0 +1,60 @@
+/// <summary>
+/// 业务消息定义:下注通知
+/// </summary>
+public class TNtyMsgPayGame : NetMessage
+{
+    public uint UserId;
+    /// <summary>
+    /// These are signed, unlike the reply, so a value can go below zero.
+    /// </summary>
+    public int Gold;
+    public int Money;
+    public int Reward;
+    public uint[] Slot = new uint[15];
+    public uint[] Total = new uint[15];
+    public uint[] TotalFake = new uint[15];
+
+    public override ushort Command
+    {
+        get
+        {
+            return (ushort)BusinessCommand.B2C_PAY_GAME;
+        }
+    }
+
+    public static void Register()
+    {
+        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.B2C_PAY_GAME, TNtyMsgPayGame.NewMessage);
+    }
+
+    private static NetMessage NewMessage()
+    {
+        return new TNtyMsgPayGame();
+    }
+
+    /// <summary>
+    /// Same layout as the pay reply, except that a 4-byte user id comes first and the three
+    /// currency values are read as signed.
+    /// </summary>
+    public override void Load(BufferStream stream)
+    {
+        base.Load(stream);
+
+        UserId = stream.ReadUInt32();
+        Gold = stream.ReadInt32();
+        Money = stream.ReadInt32();
+        Reward = stream.ReadInt32();
+        for (int i = 0; i < (int)SlotType.MAX; i++)
+        {
+            Slot[i] = stream.ReadUInt32();
+        }
+        for (int i = 0; i < (int)SlotType.MAX; i++)
+        {
+            Total[i] = stream.ReadUInt32();
+        }
+        for (int i = 0; i < (int)SlotType.MAX; i++)
+        {
+            TotalFake[i] = stream.ReadUInt32();
+        }
+    }
+}

@@ -1,0 +1,27 @@
+/// <summary>
+/// 业务消息定义:获取用户基础数据
+/// </summary>
+public class TReqMsgGetUserBase : TReqMsgGetUserInfoBase
+{
+    /// <summary>
+    /// This shares the id-list body with the other user queries and differs from them only in its
+    /// command.
+    /// </summary>
+    public override ushort Command
+    {
+        get
+        {
+            return (ushort)BusinessCommand.C2S_GET_USER_BASE;
+        }
+    }
+
+    public static void Register()
+    {
+        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.C2S_GET_USER_BASE, TReqMsgGetUserBase.NewMessage);
+    }
+
+    private static NetMessage NewMessage()
+    {
+        return new TReqMsgGetUserBase();
+    }
+}

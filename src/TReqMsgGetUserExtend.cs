@@ -1,0 +1,26 @@
+/// <summary>
+/// 业务消息定义:获取用户扩展数据
+/// </summary>
+public class TReqMsgGetUserExtend : TReqMsgGetUserInfoBase
+{
+    /// <summary>
+    /// Asks for the extended statistics of each id added through AddUser.
+    /// </summary>
+    public override ushort Command
+    {
+        get
+        {
+            return (ushort)BusinessCommand.C2S_GET_USER_EXTEND;
+        }
+    }
+
+    public static void Register()
+    {
+        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.C2S_GET_USER_EXTEND, TReqMsgGetUserExtend.NewMessage);
+    }
+
+    private static NetMessage NewMessage()
+    {
+        return new TReqMsgGetUserExtend();
+    }
+}

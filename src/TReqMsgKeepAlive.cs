@@ -1,0 +1,16 @@
+/// <summary>
+/// 业务消息定义:发送状态信息
+/// </summary>
+public class TReqMsgKeepAlive : NetMessage
+{
+    /// <summary>
+    /// Header only; sent to keep the connection alive.
+    /// </summary>
+    public override ushort Command
+    {
+        get
+        {
+            return (ushort)BusinessCommand.C2S_KEEP_ALIVE;
+        }
+    }
+}
