@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameProtocol;
 
 /// <summary>
 /// 测试账号的显示及输入界面。

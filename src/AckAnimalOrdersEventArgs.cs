@@ -16,13 +16,13 @@ public class AckAnimalOrdersEventArgs : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.B2C_EVENT_ANIMAL_ORDERS;
+            return (ushort)NetMsgType.ID_AckAnimalOrders;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.B2C_EVENT_ANIMAL_ORDERS, AckAnimalOrdersEventArgs.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_AckAnimalOrders, AckAnimalOrdersEventArgs.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 public class ErrorCode
 {
+    public const uint NEC_SUCCESS						= 1000; //网站接口：成功
     public const uint ERRNO_FRUIT_NOTINHALL				= 10060000;
     public const uint ERRNO_FRUIT_ROOMFULL				= 10060001;
     public const uint ERRNO_FRUIT_HAVEINROOM			= 10060002;

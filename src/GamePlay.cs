@@ -369,6 +369,7 @@ public class GamePlay : MonoBehaviour
 				mCurrentSlots[i] = 0;
 			}
 			mCurrentTotalBet = 0;
+			mAutoTotalBet = 0;
 			
 			AudioManager.Instance.PlayGameMusic();
 		}
@@ -537,7 +538,7 @@ public class GamePlay : MonoBehaviour
         for (int i = 0; i < GameConstants.HISTORY_COUNT; i++)
         {
         	// Slots marked INVALID are empty history entries and are skipped.
-        	if (args.stzHistory[i].Mode != ResultMode.INVALID)
+        	if (args.stzHistory[i].Mode != RoundMode.INVALID)
 				HUD.Instance.History.PushRecord(args.stzHistory[i].Mode,
 					args.stzHistory[i].Zhx, args.stzHistory[i].Animal,
 					args.stzHistory[i].Color, args.stzHistory[i].Bonus);

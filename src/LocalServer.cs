@@ -658,6 +658,7 @@ public class LocalServer : IServer
             // Bets are cleared here, so stakes from the last round do not carry over.
             mSlots[i].TotalScore = 0;
         }
+        mTotalBet = 0;
 
         mAckBeginRoundEventArgs.Clear();
         mAckBeginRoundEventArgs.Gold = mGold;
@@ -682,7 +683,7 @@ public class LocalServer : IServer
     private uint GetSlotWin(AnimalType animal, LightColor color)
     {
         uint win = 0;
-        if (animal != AnimalType.INVALID && color != LightColor.NONE)
+        if (animal != AnimalType.INVALID && color != LightColor.INVALID)
         {
             // Example: colour 2 and animal 3 give slot (2 - 1) * 4 + (3 - 1) = 6.
             int slot = (int)(color - 1) * 4 + (int)(animal - 1);

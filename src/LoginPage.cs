@@ -51,7 +51,7 @@ public class LoginPage : MenuPage
 		if (mLoginCounter > 0) {
 			mLoginCounter--;
 			if (mLoginCounter == 0) {
-				NetworkManager.Instance.Connect("ls.forest.games.example", 7001);
+				NetworkManager.Instance.Connect(System.Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "ls.forest.games.example", 7001);
 			}
 		}
 	}
@@ -63,7 +63,7 @@ public class LoginPage : MenuPage
 	}
 
 	void ExitMessageBox_Callback(MessageBox.Result result) {
-		if (result == MessageBox.Result.Yes) {
+		if (result == MessageBox.Result.OK) {
 			mQuit = true;
 			mQuitCounter = 2;
 		}

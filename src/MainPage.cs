@@ -150,7 +150,7 @@ public class MainPage : MenuPage
     
     private void SetButton_Clicked()
     {
-        MenuManager.Instance.SwitchPage("UserDataPage") ;   
+        MenuManager.Instance.SwitchPage("SettingsPage") ;   
     }
     
     private void InformationButton_Clicked()
@@ -160,7 +160,7 @@ public class MainPage : MenuPage
     
     private void ModifyDataButton_Clicked()
     {
-        MenuManager.Instance.SwitchPage("ModifyDataPage") ;   
+        MenuManager.Instance.SwitchPage("ModifyHeadIconPage") ;   
     }
     
     private void SingleMode_Clicked()

@@ -86,5 +86,6 @@ public class NetMsgType
     public const ushort ID_TNtyMsgEndRound			= 0xB013;
     public const ushort ID_TNtyMsgGameText			= 0xB014;
     public const ushort ID_TNtyMsgChatMotion		= 0xB015;
+    public const ushort ID_AckAnimalOrders			= 0xB0FF; //动物排列（单机调试）
 
 }

@@ -319,10 +319,12 @@ public class NetworkManager : MonoBehaviour
             Debug.Log(e.Message);
         }
 
-        // If the threads were never started these events are never set, and the calls wait
-        // forever.
-        mQuitThreadEvent.WaitOne();
-        mQuitSendThreadEvent.WaitOne();
+        // Waits only for threads that were started; the quit events of threads never started are
+        // never set.
+        if (mThread != null) {
+            mQuitThreadEvent.WaitOne();
+            mQuitSendThreadEvent.WaitOne();
+        }
         mState = State.NOT_CONNECTED;
     }
 

@@ -28,6 +28,7 @@ public class RankingItem : MonoBehaviour
 
     void On_DetailsButtonClicked()
     {
+        NetService.Instance.GetUserInfo(userId, GetUserInfo_Callback);
     }
 
     void GetUserInfo_Callback(string result, PlayerInfo playerInfo)

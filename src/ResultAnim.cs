@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using GameProtocol;
 
 /// <summary>
 /// 一轮游戏的动画播放模块。

@@ -16,13 +16,13 @@ public class TAckMsgBeginRound : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.S2C_BEGIN_ROUND;
+            return (ushort)NetMsgType.ID_TAckMsgBeginRound;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.S2C_BEGIN_ROUND, TAckMsgBeginRound.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgBeginRound, TAckMsgBeginRound.NewMessage);
     }
 
     private static NetMessage NewMessage()
@@ -40,7 +40,7 @@ public class TAckMsgBeginRound : NetMessage
         Money = 0;
         Reward = 0;
         Timeout = 0;
-        for (int i = 0; i < (int)SlotType.MAX; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             TotalTypeChip[i] = 0;
             TotalTypeChipFake[i] = 0;
@@ -53,8 +53,8 @@ public class TAckMsgBeginRound : NetMessage
     }
 
     /// <summary>
-    /// Wire order: four 4-byte currency and timeout values, two arrays of SlotType.MAX 4-byte chip
-    /// totals, SlotType.MAX single-byte rates, then 24 light color bytes.
+    /// Wire order: four 4-byte currency and timeout values, two arrays of GameConstants.SLOT_COUNT 4-byte chip
+    /// totals, GameConstants.SLOT_COUNT single-byte rates, then 24 light color bytes.
     /// </summary>
     public override void Load(BufferStream stream)
     {
@@ -65,15 +65,15 @@ public class TAckMsgBeginRound : NetMessage
         Reward = stream.ReadUInt32();
         Timeout = stream.ReadUInt32();
 
-        for (int i = 0; i < (int)SlotType.MAX; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             TotalTypeChip[i] = stream.ReadUInt32();
         }
-        for (int i = 0; i < (int)SlotType.MAX; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             TotalTypeChipFake[i] = stream.ReadUInt32();
         }
-        for (int i = 0; i < (int)SlotType.MAX; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             // Each rate occupies one byte on the wire, although it is stored as a uint.
             Rate[i] = stream.ReadByte();

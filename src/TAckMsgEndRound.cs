@@ -28,7 +28,7 @@ public class TAckMsgEndRound : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.S2C_END_ROUND;
+            return (ushort)NetMsgType.ID_TAckMsgEndRound;
         }
     }
 
@@ -60,7 +60,7 @@ public class TAckMsgEndRound : NetMessage
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.S2C_END_ROUND, TAckMsgEndRound.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgEndRound, TAckMsgEndRound.NewMessage);
     }
 
     private static NetMessage NewMessage()

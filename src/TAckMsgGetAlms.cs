@@ -9,13 +9,13 @@ public class TAckMsgGetAlms : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.S2C_GET_ALMS;
+            return (ushort)NetMsgType.ID_TAckMsgGetAlms;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.S2C_GET_ALMS, TAckMsgGetAlms.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgGetAlms, TAckMsgGetAlms.NewMessage);
     }
 
     private static NetMessage NewMessage()

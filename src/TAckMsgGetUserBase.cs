@@ -16,13 +16,13 @@ public class TAckMsgGetUserBase : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.S2C_GET_USER_BASE;
+            return (ushort)NetMsgType.ID_TAckMsgGetUserBase;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.S2C_GET_USER_BASE, TAckMsgGetUserBase.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgGetUserBase, TAckMsgGetUserBase.NewMessage);
     }
 
     private static NetMessage NewMessage()

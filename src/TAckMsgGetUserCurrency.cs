@@ -11,13 +11,13 @@ public class TAckMsgGetUserCurrency : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.S2C_GET_USER_CURRENCY;
+            return (ushort)NetMsgType.ID_TAckMsgGetUserCurrency;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.S2C_GET_USER_CURRENCY, TAckMsgGetUserCurrency.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgGetUserCurrency, TAckMsgGetUserCurrency.NewMessage);
     }
 
     private static NetMessage NewMessage()

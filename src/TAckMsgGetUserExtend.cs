@@ -15,13 +15,13 @@ public class TAckMsgGetUserExtend : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.S2C_GET_USER_EXTEND;
+            return (ushort)NetMsgType.ID_TAckMsgGetUserExtend;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.S2C_GET_USER_EXTEND, TAckMsgGetUserExtend.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgGetUserExtend, TAckMsgGetUserExtend.NewMessage);
     }
 
     private static NetMessage NewMessage()

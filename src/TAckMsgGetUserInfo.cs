@@ -26,13 +26,13 @@ public class TAckMsgGetUserInfo : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.S2C_GET_USER_INFO;
+            return (ushort)NetMsgType.ID_TAckMsgGetUserInfo;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.S2C_GET_USER_INFO, TAckMsgGetUserInfo.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgGetUserInfo, TAckMsgGetUserInfo.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -14,12 +14,12 @@ public class TAckMsgPayGame : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.S2C_PAY_GAME;
+            return (ushort)NetMsgType.ID_TAckMsgPayGame;
         }
     }
 
     /// <summary>
-    /// Zeroes the currency values and the first SlotType.MAX entries of each per-slot array so the
+    /// Zeroes the currency values and the first GameConstants.SLOT_COUNT entries of each per-slot array so the
     /// instance can be reused.
     /// </summary>
     public void Clear()
@@ -27,7 +27,7 @@ public class TAckMsgPayGame : NetMessage
         Gold = 0;
         Money = 0;
         Reward = 0;
-        for (int i = 0; i < (int)SlotType.MAX; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             Slot[i] = 0;
             Total[i] = 0;
@@ -37,7 +37,7 @@ public class TAckMsgPayGame : NetMessage
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.S2C_PAY_GAME, TAckMsgPayGame.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgPayGame, TAckMsgPayGame.NewMessage);
     }
 
     private static NetMessage NewMessage()
@@ -46,7 +46,7 @@ public class TAckMsgPayGame : NetMessage
     }
 
     /// <summary>
-    /// Wire order is three 4-byte currency values, then three arrays of SlotType.MAX 4-byte entries
+    /// Wire order is three 4-byte currency values, then three arrays of GameConstants.SLOT_COUNT 4-byte entries
     /// each: per-slot own bets, per-slot totals, then per-slot displayed totals.
     /// </summary>
     public override void Load(BufferStream stream)
@@ -56,15 +56,15 @@ public class TAckMsgPayGame : NetMessage
         Gold = stream.ReadUInt32();
         Money = stream.ReadUInt32();
         Reward = stream.ReadUInt32();
-        for (int i = 0; i < (int)SlotType.MAX; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             Slot[i] = stream.ReadUInt32();
         }
-        for (int i = 0; i < (int)SlotType.MAX; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             Total[i] = stream.ReadUInt32();
         }
-        for (int i = 0; i < (int)SlotType.MAX; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             TotalFake[i] = stream.ReadUInt32();
         }

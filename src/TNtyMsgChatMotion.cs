@@ -10,13 +10,13 @@ public class TNtyMsgChatMotion : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.B2C_CHAT_MOTION;
+            return (ushort)NetMsgType.ID_TNtyMsgChatMotion;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.B2C_CHAT_MOTION, TNtyMsgChatMotion.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TNtyMsgChatMotion, TNtyMsgChatMotion.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -10,13 +10,13 @@ public class TNtyMsgChatText : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.B2C_CHAT_TEXT;
+            return (ushort)NetMsgType.ID_TNtyMsgChatText;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.B2C_CHAT_TEXT, TNtyMsgChatText.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TNtyMsgChatText, TNtyMsgChatText.NewMessage);
     }
 
     private static NetMessage NewMessage()

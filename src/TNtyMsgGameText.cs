@@ -9,13 +9,13 @@ public class TNtyMsgGameText : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.B2C_GAME_TEXT;
+            return (ushort)NetMsgType.ID_TNtyMsgGameText;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.B2C_GAME_TEXT, TNtyMsgGameText.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TNtyMsgGameText, TNtyMsgGameText.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -18,13 +18,13 @@ public class TNtyMsgGetUserCurrency : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.B2C_NTY_UPDATE_CURRENCY;
+            return (ushort)NetMsgType.ID_TNtyMsgGetUserCurrency;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.B2C_NTY_UPDATE_CURRENCY, TNtyMsgGetUserCurrency.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TNtyMsgGetUserCurrency, TNtyMsgGetUserCurrency.NewMessage);
     }
 
     private static NetMessage NewMessage()

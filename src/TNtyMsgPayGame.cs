@@ -18,13 +18,13 @@ public class TNtyMsgPayGame : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.B2C_PAY_GAME;
+            return (ushort)NetMsgType.ID_TNtyMsgPayGame;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.B2C_PAY_GAME, TNtyMsgPayGame.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TNtyMsgPayGame, TNtyMsgPayGame.NewMessage);
     }
 
     private static NetMessage NewMessage()
@@ -44,15 +44,15 @@ public class TNtyMsgPayGame : NetMessage
         Gold = stream.ReadInt32();
         Money = stream.ReadInt32();
         Reward = stream.ReadInt32();
-        for (int i = 0; i < (int)SlotType.MAX; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             Slot[i] = stream.ReadUInt32();
         }
-        for (int i = 0; i < (int)SlotType.MAX; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             Total[i] = stream.ReadUInt32();
         }
-        for (int i = 0; i < (int)SlotType.MAX; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             TotalFake[i] = stream.ReadUInt32();
         }

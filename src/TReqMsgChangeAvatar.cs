@@ -12,14 +12,14 @@ public class TReqMsgChangeAvatar : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.C2S_CHANGE_AVATAR;
+            return (ushort)NetMsgType.ID_TReqMsgChangeAvatar;
         }
     }
 
     public static void Register()
     {
         // Registration makes the factory able to build this type from its command id.
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.C2S_CHANGE_AVATAR, TReqMsgChangeAvatar.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgChangeAvatar, TReqMsgChangeAvatar.NewMessage);
     }
 
     private static NetMessage NewMessage()

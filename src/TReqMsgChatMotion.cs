@@ -11,7 +11,7 @@ public class TReqMsgChatMotion : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.C2B_CHAT_MOTION;
+            return (ushort)NetMsgType.ID_TReqMsgChatMotion;
         }
     }
 

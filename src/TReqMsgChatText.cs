@@ -12,13 +12,13 @@ public class TReqMsgChatText : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.C2B_CHAT_TEXT;
+            return (ushort)NetMsgType.ID_TReqMsgChatText;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.C2B_CHAT_TEXT, TReqMsgChatText.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgChatText, TReqMsgChatText.NewMessage);
     }
 
     private static NetMessage NewMessage()

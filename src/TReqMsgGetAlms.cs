@@ -11,14 +11,14 @@ public class TReqMsgGetAlms : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.C2S_GET_ALMS;
+            return (ushort)NetMsgType.ID_TReqMsgGetAlms;
         }
     }
 
     public static void Register()
     {
         // Maps the command to a creator so incoming frames with this id can be instantiated.
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.C2S_GET_ALMS, TReqMsgGetAlms.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgGetAlms, TReqMsgGetAlms.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -11,13 +11,13 @@ public class TReqMsgGetUserBase : TReqMsgGetUserInfoBase
     {
         get
         {
-            return (ushort)BusinessCommand.C2S_GET_USER_BASE;
+            return (ushort)NetMsgType.ID_TReqMsgGetUserBase;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.C2S_GET_USER_BASE, TReqMsgGetUserBase.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgGetUserBase, TReqMsgGetUserBase.NewMessage);
     }
 
     private static NetMessage NewMessage()

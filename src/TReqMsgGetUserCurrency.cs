@@ -10,13 +10,13 @@ public class TReqMsgGetUserCurrency : TReqMsgGetUserInfoBase
     {
         get
         {
-            return (ushort)BusinessCommand.C2S_GET_USER_CURRENCY;
+            return (ushort)NetMsgType.ID_TReqMsgGetUserCurrency;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.C2S_GET_USER_CURRENCY, TReqMsgGetUserCurrency.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgGetUserCurrency, TReqMsgGetUserCurrency.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -10,13 +10,13 @@ public class TReqMsgGetUserExtend : TReqMsgGetUserInfoBase
     {
         get
         {
-            return (ushort)BusinessCommand.C2S_GET_USER_EXTEND;
+            return (ushort)NetMsgType.ID_TReqMsgGetUserExtend;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.C2S_GET_USER_EXTEND, TReqMsgGetUserExtend.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgGetUserExtend, TReqMsgGetUserExtend.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -10,13 +10,13 @@ public class TReqMsgGetUserInfo : TReqMsgGetUserInfoBase
     {
         get
         {
-            return (ushort)BusinessCommand.C2S_GET_USER_INFO;
+            return (ushort)NetMsgType.ID_TReqMsgGetUserInfo;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)BusinessCommand.C2S_GET_USER_INFO, TReqMsgGetUserInfo.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgGetUserInfo, TReqMsgGetUserInfo.NewMessage);
     }
 
     private static NetMessage NewMessage()

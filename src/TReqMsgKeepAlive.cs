@@ -10,7 +10,7 @@ public class TReqMsgKeepAlive : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.C2S_KEEP_ALIVE;
+            return (ushort)NetMsgType.NETMSG_KEEPALIVE;
         }
     }
 }

@@ -12,7 +12,7 @@ public class TReqMsgPayGame : NetMessage
     {
         get
         {
-            return (ushort)BusinessCommand.C2S_PAY_GAME;
+            return (ushort)NetMsgType.ID_TReqMsgPayGame;
         }
     }
 

@@ -5,25 +5,25 @@ using System.IO;
 /// </summary>
 public class TReqMsgPayGameEx : NetMessage
 {
-    public uint[] Chips = new uint[(int)SlotType.MAX];
+    public uint[] Chips = new uint[GameConstants.SLOT_COUNT];
     
     public override ushort Command
     {
         get
         {
-            return (ushort)BusinessCommand.C2S_PAY_GAME_EX;
+            return (ushort)NetMsgType.ID_TReqMsgPayGameEx;
         }
     }
 
     /// <summary>
-    /// Writes exactly SlotType.MAX 4-byte chip values, one per slot in slot order; zero means no
+    /// Writes exactly GameConstants.SLOT_COUNT 4-byte chip values, one per slot in slot order; zero means no
     /// bet on that slot.
     /// </summary>
     public override void Save(BinaryWriter writer)
     {
         base.Save(writer);
 
-        for (int i = 0; i < (int)SlotType.MAX; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             writer.Write(Chips[i]);
         }
@@ -31,7 +31,7 @@ public class TReqMsgPayGameEx : NetMessage
 
     public void Clear()
     {
-        for (int i = 0; i < (int)SlotType.MAX; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             Chips[i] = 0;
         }

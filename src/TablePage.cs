@@ -135,7 +135,7 @@ public class TablePage : MenuPage {
 
     public override void ProcessMessage(NetMessage message)
     {
-        if (message.Command == (ushort)OpCode.MB_CMD_TABLE_LIST)
+        if (message.Command == NetMsgType.ID_TAckMsgGetTableList)
         {
             Debug.Log(message.ToString());    //调试信息
             if(message.IsSuccess)
@@ -171,7 +171,7 @@ public class TablePage : MenuPage {
                 Debug.Log(string.Format("Errno:{0}", (message as TAckMsgGetTableList).Errno));
             }
         }
-        else if (message.Command == (ushort)OpCode.MB_CMD_LOGIN_TABLE)
+        else if (message.Command == NetMsgType.ID_TAckMsgLoginTable)
         {
             if (message.IsSuccess)
             {
