@@ -3,12 +3,11 @@ using System;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         readonly string mName;
 
-        public AndroidJavaObject(string className, params object[] args) { mName = className; Log("new", args); }
-        internal AndroidJavaObject(string name, bool quiet) { mName = name; }
+        internal AndroidJavaObject(string name) { mName = name; }
 
         protected void Log(string method, object[] args)
         {
@@ -16,12 +15,7 @@ namespace UnityEngine
         }
 
         public void Call(string methodName, params object[] args) { Log("Call", Prepend(methodName, args)); }
-        public T Call<T>(string methodName, params object[] args) { Log("Call", Prepend(methodName, args)); return Default<T>(methodName); }
-        public void CallStatic(string methodName, params object[] args) { Log("CallStatic", Prepend(methodName, args)); }
-        public T CallStatic<T>(string methodName, params object[] args) { Log("CallStatic", Prepend(methodName, args)); return Default<T>(methodName); }
-        public T Get<T>(string fieldName) { Log("Get", new object[] { fieldName }); return Default<T>(fieldName); }
         public T GetStatic<T>(string fieldName) { Log("GetStatic", new object[] { fieldName }); return Default<T>(fieldName); }
-        public void Dispose() { }
 
         static object[] Prepend(string first, object[] rest)
         {
@@ -34,13 +28,13 @@ namespace UnityEngine
         // A Java object result is a stand-in object (so calls on it are logged too); others are default values.
         static T Default<T>(string name)
         {
-            if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(name, true);
+            if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(name);
             return default(T);
         }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
     {
-        public AndroidJavaClass(string className) : base(className, true) { Log("new", new object[] { className }); }
+        public AndroidJavaClass(string className) : base(className) { Log("new", new object[] { className }); }
     }
 }

@@ -13,15 +13,12 @@ namespace UnityEngine
         public float time;
         public string functionName;
         public string stringParameter;
-        public float floatParameter;
-        public int intParameter;
     }
 
     public sealed class AnimationClip : Object
     {
         readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
         public float length;
-        public float frameRate = 60f;
         public WrapMode wrapMode;
         public void AddEvent(AnimationEvent e) { mEvents.Add(e); }
         public AnimationEvent[] events
@@ -42,7 +39,6 @@ namespace UnityEngine
         public string name;
         public AnimationClip clip;
         public float speed = 1f;
-        public float weight;
         public bool enabled;
 
         public float length { get { return clip.length; } }
@@ -63,8 +59,8 @@ namespace UnityEngine
             set { mWrapMode = value; }
         }
 
-        internal void Start() { if (!enabled) { enabled = true; weight = 1f; mFresh = mTime == 0f; mVersion++; } }
-        internal void Halt() { enabled = false; weight = 0f; mTime = 0f; mVersion++; }
+        internal void Start() { if (!enabled) { enabled = true; mFresh = mTime == 0f; mVersion++; } }
+        internal void Halt() { enabled = false; mTime = 0f; mVersion++; }
         internal void Rewind() { mTime = 0f; mFresh = enabled; mVersion++; }
 
         // Advances by dt, firing the clip's events whose time is crossed; Once clips stop at their end, Loop clips wrap.
@@ -133,10 +129,7 @@ namespace UnityEngine
             s.clip = clip;
         }
 
-        public void RemoveClip(string clipName) { mStates.RemoveAll(s => s.name == clipName); }
-
         public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.clip; }
-        public int GetClipCount() { return mStates.Count; }
 
         public AnimationState this[string name]
         {
@@ -181,7 +174,6 @@ namespace UnityEngine
         public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.Halt(); }
 
         public void Rewind() { foreach (AnimationState s in mStates) s.Rewind(); }
-        public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.Rewind(); }
 
         // No curves are evaluated here, so sampling has nothing to apply.
         public void Sample() { }
@@ -195,9 +187,8 @@ namespace UnityEngine
 
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0; outTangent = 0; }
-        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     public sealed class AnimationCurve
@@ -210,13 +201,6 @@ namespace UnityEngine
             set { mKeys = (Keyframe[])value.Clone(); Array.Sort(mKeys, (a, b) => a.time.CompareTo(b.time)); }
         }
         public int length { get { return mKeys.Length; } }
-        public Keyframe this[int index] { get { return mKeys[index]; } }
-        public int AddKey(float time, float value)
-        {
-            var list = new List<Keyframe>(mKeys) { new Keyframe(time, value) };
-            keys = list.ToArray();
-            return Array.FindIndex(mKeys, k => k.time == time);
-        }
 
         // Linear interpolation between keys, clamped outside them.
         public float Evaluate(float time)

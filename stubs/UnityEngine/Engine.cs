@@ -20,7 +20,7 @@ namespace UnityEngine
 
         static int sBatchDepth;
         static List<Component> sPending = new List<Component>();
-        static HashSet<Component> sPendingSet = new HashSet<Component>();
+        static HashSet<Component> sPendingSet = new HashSet<Component>(ReferenceEqualityComparer.Instance);
         static bool sQuitSent;
 
         internal static int FrameCount;
@@ -53,8 +53,7 @@ namespace UnityEngine
         public static void Step(float deltaTime)
         {
             FrameCount++;
-            Time.sFrameCount = FrameCount;
-            Time.sDeltaTime = deltaTime * Time.timeScale;
+            Time.sDeltaTime = deltaTime;
             Time.sTime += Time.sDeltaTime;
             sKeysDown.Clear();
             sKeysDown.UnionWith(sPressed);
@@ -89,7 +88,7 @@ namespace UnityEngine
             foreach (Coroutine c in sCoroutines.ToArray())
             {
                 if (c.mDone) continue;
-                if (c.mOwner.mDestroyed) { c.Finish(); continue; }
+                if (c.mOwner.mDestroyed) { c.mDone = true; continue; }
                 if (c.Ready) c.Step();
             }
             sCoroutines.RemoveAll(c => c.mDone);
@@ -132,7 +131,7 @@ namespace UnityEngine
             }
             sObjects.Clear(); sComponents.Clear(); sCoroutines.Clear(); sScenes.Clear();
             sPendingLoads.Clear(); sPendingDestroy.Clear(); sPressed.Clear(); sKeysDown.Clear();
-            sBatchDepth = 0; sPending = new List<Component>(); sPendingSet = new HashSet<Component>();
+            sBatchDepth = 0; sPending = new List<Component>(); sPendingSet = new HashSet<Component>(ReferenceEqualityComparer.Instance);
             sQuitSent = false; QuitRequested = false; FrameCount = 0;
             Time.Reset();
             Screen.Reset();
@@ -140,16 +139,14 @@ namespace UnityEngine
         }
 
         // ---------------- internals ----------------
-        internal static IEnumerable<GameObject> AllObjects() { return sObjects.FindAll(g => !g.mDestroyed); }
         internal static void Register(GameObject go) { sObjects.Add(go); }
         internal static void RegisterComponent(Component c) { sComponents.Add(c); }
         internal static void AddCoroutine(Coroutine c) { sCoroutines.Add(c); }
         internal static void QueueLoad(string name, AsyncOperation op) { sPendingLoads.Add(new KeyValuePair<string, AsyncOperation>(name, op)); }
 
-        internal static void StopCoroutines(MonoBehaviour owner, System.Collections.IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Coroutine c in sCoroutines)
-                if (ReferenceEquals(c.mOwner, owner) && (routine == null || ReferenceEquals(c.mRoutine, routine))) c.Finish();
+            foreach (Coroutine c in sCoroutines) if (ReferenceEquals(c.mOwner, owner)) c.mDone = true;
         }
 
         // While a batch is open (scene build, Instantiate), Awake/OnEnable wait; the batch end runs them in creation order.
@@ -159,7 +156,7 @@ namespace UnityEngine
             if (--sBatchDepth > 0) return;
             List<Component> pending = sPending;
             sPending = new List<Component>();
-            sPendingSet = new HashSet<Component>();
+            sPendingSet = new HashSet<Component>(ReferenceEqualityComparer.Instance);
             foreach (Component c in pending) Refresh(c);
         }
 
@@ -185,7 +182,7 @@ namespace UnityEngine
                 else
                 {
                     CallLifecycle(mb, "OnDisable");
-                    if (!go.activeInHierarchy) StopCoroutines(mb, null);
+                    if (!go.activeInHierarchy) StopCoroutines(mb);
                 }
             }
         }
@@ -205,7 +202,7 @@ namespace UnityEngine
 
         internal static void DestroyLater(Object o)
         {
-            if (Object.IsAlive(o) && !sPendingDestroy.Contains(o)) sPendingDestroy.Add(o);
+            if (Object.IsAlive(o) && !sPendingDestroy.Exists(p => ReferenceEquals(p, o))) sPendingDestroy.Add(o);
         }
 
         internal static void DestroyNow(Object o)
@@ -228,7 +225,7 @@ namespace UnityEngine
                 Disable(comp);
                 if (comp is MonoBehaviour mb && mb.mAwoken) CallLifecycle(mb, "OnDestroy");
                 comp.mDestroyed = true;
-                comp.mGameObject.mComponents.Remove(comp);
+                comp.mGameObject.mComponents.RemoveAll(c => ReferenceEquals(c, comp));
             }
             else o.mDestroyed = true;
         }
@@ -244,7 +241,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 if (mb.mRunning) { mb.mRunning = false; CallLifecycle(mb, "OnDisable"); }
-                StopCoroutines(mb, null);
+                StopCoroutines(mb);
             }
             c.mRunning = false;
         }

@@ -13,9 +13,6 @@ namespace UnityEngine
         internal bool mActiveSelf = true;
         readonly Transform mTransform;
 
-        public int layer;
-        public string tag = "Untagged";
-
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
@@ -30,11 +27,6 @@ namespace UnityEngine
         public Transform transform { get { return mTransform; } }
         public GameObject gameObject { get { return this; } }
         public Animation animation { get { return GetComponent<Animation>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
         // ---- activation ----
         public bool activeSelf { get { return mActiveSelf; } }
@@ -73,9 +65,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
             Component c = CreateComponent(type);
             Engine.Refresh(c);
             return c;
@@ -96,39 +85,11 @@ namespace UnityEngine
             foreach (Component c in mComponents) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in mComponents) if (c.GetType().Name == type) return c;
-            return null;
-        }
-        public T[] GetComponents<T>() where T : Component { return mComponents.FindAll(c => c is T).ConvertAll(c => (T)c).ToArray(); }
-        public Component[] GetComponents(Type type) { return mComponents.FindAll(type.IsInstanceOfType).ToArray(); }
-
-        public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
-        public Component GetComponentInChildren(Type type)
-        {
-            if (!activeInHierarchy) return null;
-            Component c = GetComponent(type);
-            if (c != null) return c;
-            foreach (Transform child in mTransform.mChildren)
-            {
-                c = child.mGameObject.GetComponentInChildren(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
         {
-            return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)c);
-        }
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
             var result = new List<Component>();
-            Collect(mTransform, type, includeInactive, result);
-            return result.ToArray();
+            Collect(mTransform, typeof(T), includeInactive, result);
+            return result.ConvertAll(c => (T)c).ToArray();
         }
 
         static void Collect(Transform t, Type type, bool includeInactive, List<Component> result)
@@ -147,31 +108,6 @@ namespace UnityEngine
             if (!activeInHierarchy) return;
             if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
-        }
-
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool any = false;
-            foreach (Component c in GetComponentsInChildren(typeof(Transform)))
-                any |= c.gameObject.Deliver(methodName, parameter);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver! (" + name + ")");
-        }
-
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            if (!activeInHierarchy) return;
-            bool any = false;
-            for (Transform t = mTransform; !ReferenceEquals(t, null); t = t.mParent)
-                any |= t.mGameObject.Deliver(methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver! (" + name + ")");
         }
 
         // Calls methodName on every MonoBehaviour of this object; returns whether any had it.

@@ -31,39 +31,10 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public static Object Instantiate(Object original) { return Cloner.Clone(original); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object clone = Cloner.Clone(original);
-            Transform t = clone is GameObject go ? go.transform : (clone as Component)?.transform;
-            if (!ReferenceEquals(t, null)) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
-
         public static void Destroy(Object obj) { Engine.DestroyLater(obj); }
-        public static void Destroy(Object obj, float t) { Engine.DestroyLater(obj); }
         public static void DestroyObject(Object obj) { Engine.DestroyLater(obj); }
-        public static void DestroyObject(Object obj, float t) { Engine.DestroyLater(obj); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            Object[] all = FindObjectsOfType(type);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            var result = new List<Object>();
-            foreach (GameObject go in Engine.AllObjects())
-                if (go.activeInHierarchy)
-                    foreach (Component c in go.mComponents)
-                        if (type.IsInstanceOfType(c)) result.Add(c);
-            return result.ToArray();
-        }
-
-        public static T FindObjectOfType<T>() where T : Object { return FindObjectOfType(typeof(T)) as T; }
-        public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
     }
 
     // Deep clone of a GameObject tree (Object.Instantiate); references into the tree are re-pointed to the clones.
@@ -80,12 +51,12 @@ namespace UnityEngine
             if (!(original is GameObject src))
             {
                 Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, new Dictionary<Object, Object>());
+                CopyFields(original, copy, new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance));
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
 
-            var map = new Dictionary<Object, Object>();
+            var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<KeyValuePair<Component, Component>>();
             GameObject root;
             Engine.BeginBatch();
@@ -109,7 +80,6 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(src.name);
             go.mActiveSelf = src.mActiveSelf;
-            go.layer = src.layer;
             map[src] = go;
             Transform st = src.transform, t = go.transform;
             map[st] = t;
@@ -135,7 +105,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
                     object value = f.GetValue(from);
                     if (value == null || f.FieldType.IsValueType || value is string) { f.SetValue(to, value); continue; }
                     if (value is Delegate) continue;

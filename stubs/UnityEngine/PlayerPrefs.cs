@@ -72,8 +72,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
-        public static bool HasKey(string key) { lock (sLock) return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (sLock) { Values.Remove(key); Save(); } }
 
         public static void Save()
         {

@@ -10,16 +10,13 @@ namespace UnityEngine
     public static class Time
     {
         internal static float sDeltaTime, sTime;
-        internal static int sFrameCount;
         static Stopwatch sClock = Stopwatch.StartNew();
 
         public static float deltaTime { get { return sDeltaTime; } }
         public static float time { get { return sTime; } }
-        public static int frameCount { get { return sFrameCount; } }
-        public static float timeScale = 1f;
         public static float realtimeSinceStartup { get { return (float)sClock.Elapsed.TotalSeconds; } }
 
-        internal static void Reset() { sDeltaTime = 0; sTime = 0; sFrameCount = 0; timeScale = 1f; sClock = Stopwatch.StartNew(); }
+        internal static void Reset() { sDeltaTime = 0; sTime = 0; sClock = Stopwatch.StartNew(); }
     }
 
     public static class Debug
@@ -33,19 +30,14 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogError(object message, Object context) { Write("Error: ", message); }
         public static void LogException(Exception exception) { Write("Exception: ", exception); }
-        public static void LogException(Exception exception, Object context) { Write("Exception: ", exception); }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Delete = 127,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319,
+        None = 0, Escape = 27,
     }
 
     public static class Input
@@ -63,15 +55,14 @@ namespace UnityEngine
     {
         public static int width = 960;
         public static int height = 640;
-        public static bool fullScreen;
         public static int sleepTimeout = SleepTimeout.SystemSetting;
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
-            Screen.width = width; Screen.height = height; fullScreen = fullscreen;
+            Screen.width = width; Screen.height = height;
         }
 
-        internal static void Reset() { width = 960; height = 640; fullScreen = false; sleepTimeout = SleepTimeout.SystemSetting; }
+        internal static void Reset() { width = 960; height = 640; sleepTimeout = SleepTimeout.SystemSetting; }
     }
 
     public static class SystemInfo
@@ -93,7 +84,7 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal volatile bool mDone;
         public bool isDone { get { return mDone; } }

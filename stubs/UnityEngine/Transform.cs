@@ -36,7 +36,7 @@ namespace UnityEngine
             for (Transform t = newParent; !ReferenceEquals(t, null); t = t.mParent)
                 if (ReferenceEquals(t, this)) { Debug.LogError("Cannot parent a transform under itself"); return; }
             bool wasActive = gameObject.activeInHierarchy;
-            if (!ReferenceEquals(mParent, null)) mParent.mChildren.Remove(this);
+            if (!ReferenceEquals(mParent, null)) mParent.mChildren.RemoveAll(c => ReferenceEquals(c, this));
             mParent = newParent;
             if (!ReferenceEquals(newParent, null)) newParent.mChildren.Add(this);
             if (wasActive != gameObject.activeInHierarchy) Engine.RefreshTree(gameObject);
@@ -50,11 +50,9 @@ namespace UnityEngine
 
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
-        public Transform root { get { Transform t = this; while (!ReferenceEquals(t.mParent, null)) t = t.mParent; return t; } }
         public int childCount { get { return mChildren.Count; } }
         public Transform GetChild(int index) { return mChildren[index]; }
         public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; !ReferenceEquals(t, null); t = t.mParent) if (ReferenceEquals(t, p)) return true; return false; }
 
         // Find by name or by path "a/b/c" below this transform.
         public Transform Find(string path)
@@ -67,7 +65,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) { return Find(path); }
 
         public Vector3 lossyScale
         {
@@ -86,11 +83,10 @@ namespace UnityEngine
             set { localPosition = ReferenceEquals(mParent, null) ? value : mParent.InverseTransformPoint(value); }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
-        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
@@ -98,7 +94,5 @@ namespace UnityEngine
         // Deprecated Unity API: angle in radians, axis in local space.
         public void RotateAroundLocal(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis); }
 
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
     }
 }

@@ -27,11 +27,10 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WWW : IDisposable
+    public sealed class WWW
     {
         static readonly HttpClient sClient = new HttpClient();
 
-        readonly string mUrl;
         byte[] mBytes = new byte[0];
         string mError;
         volatile bool mDone;
@@ -40,7 +39,6 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form)
         {
-            mUrl = url;
             HttpRequestMessage request;
             if (form == null) request = new HttpRequestMessage(HttpMethod.Get, url);
             else
@@ -70,14 +68,12 @@ namespace UnityEngine
             finally { mDone = true; }
         }
 
-        public string url { get { return mUrl; } }
         public bool isDone { get { return mDone; } }
         public float progress { get { return mDone ? 1f : 0f; } }
         public string error { get { return mDone ? mError : null; } }
         public byte[] bytes { get { return mDone ? mBytes : new byte[0]; } }
         public string text { get { return mDone ? Encoding.UTF8.GetString(mBytes) : ""; } }
         public string data { get { return text; } }
-        public void Dispose() { }
 
         // Unchanged without '%' and '+'; otherwise raw non-ASCII characters become '?', '+' a space and %XX a byte, decoded as UTF-8.
         public static string UnEscapeURL(string s)

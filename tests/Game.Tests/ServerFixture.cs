@@ -1,0 +1,67 @@
+// The online tests' setting: the server stand-ins (TCP game server and HTTP portal) run in-process
+// on 127.0.0.1:7001 / :8080 with short round timings, and the client is pointed at them the way
+// the start command does (GAME_SERVER_HOST, the HTTP proxy).
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+public sealed class ServerFixture : IDisposable
+{
+    public readonly AccountStore Store;
+    readonly Server mServer;
+    readonly Portal mPortal;
+
+    public ServerFixture()
+    {
+        string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dataDir);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1");
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:8080");
+
+        Store = AccountStore.Load(Path.Combine(AppContext.BaseDirectory, "accounts.txt"));
+        mServer = new Server(Store, new ServerOptions { BettingSeconds = 3, ResultSeconds = 1, WaitSeconds = 3, StartDelaySeconds = 1, Log = s => { } });
+        mServer.Start(7001);
+        mPortal = new Portal(Store, new string[0]);
+        mPortal.Start("127.0.0.1", 8080);
+    }
+
+    /// <summary>A fresh account for one test, so tests don't share gold or passwords.</summary>
+    public Account NewAccount(string password = "secret1")
+    {
+        lock (Store.Sync)
+            return Store.Add("t" + Guid.NewGuid().ToString("N").Substring(0, 10), password, "N" + Guid.NewGuid().ToString("N").Substring(0, 8));
+    }
+
+    public void Dispose()
+    {
+        mPortal.Stop();
+        mServer.Stop();
+    }
+}
+
+[CollectionDefinition("server")]
+public class ServerCollection : ICollectionFixture<ServerFixture>
+{
+}
+
+/// <summary>Base of the online tests: each test ends the player it started (sockets closed).</summary>
+[Collection("server")]
+public abstract class OnlineTest : IDisposable
+{
+    protected readonly ServerFixture Server;
+
+    protected OnlineTest(ServerFixture server)
+    {
+        Server = server;
+    }
+
+    public void Dispose()
+    {
+        Engine.Shutdown();
+    }
+}

@@ -1,0 +1,28 @@
+// Part of the Unity-player stand-in's tests: the start-up job (DESIGN.md job 1) through the host,
+// with no server running (the portal requests just fail).
+using System;
+using System.IO;
+using Player;
+using Xunit;
+
+public class StartupTests
+{
+    public StartupTests()
+    {
+        string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dataDir);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:8080");
+    }
+
+    [Fact]
+    public void StartShowsLoginPageWithVersion()
+    {
+        Host.Boot();
+        Assert.True(Host.Wait(2f));
+
+        Assert.Equal("LoginPage", Host.CurrentPage());
+        UILabel version = Host.Find("MenuManager/LoginPage/VersionLabel").GetComponent<UILabel>();
+        Assert.Equal("V1.0.0", version.text);
+    }
+}
