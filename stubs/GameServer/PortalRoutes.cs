@@ -20,6 +20,8 @@ namespace GameServer
 
         // Settings from the command line (unknown arguments are left to the rest of the program).
         string offeredVersion = "1.0.0";
+        /// <summary>The version Version.txt offers (--version); settable while running.</summary>
+        public string OfferedVersion { get { return offeredVersion; } set { offeredVersion = value; } }
         string updateUrl = "";
         string updateNote = "";
         bool forceUpdate;
@@ -56,10 +58,6 @@ namespace GameServer
                     case "--pay-open": int.TryParse(next(), out payOpen); break;
                 }
             }
-            if (updateUrl.Length == 0)
-                updateUrl = "http://m.games.example/download/forest-" + offeredVersion + ".apk";
-            if (updateNote.Length == 0)
-                updateNote = "发现新版本 " + offeredVersion + "\n请下载更新后继续游戏。";
 
             var today = DateTime.Now.Date;
             news.Add(new News { Id = "3", Title = "新版本上线公告", Created = today.ToString("yyyy-MM-dd"),
@@ -360,7 +358,9 @@ namespace GameServer
         string VersionFile()
         {
             var rows = new[] { "Android", "IOS", "PC" }.Select(p => Obj(
-                "platform", p, "version", offeredVersion, "url", updateUrl, "description", Esc(updateNote), "force", forceUpdate));
+                "platform", p, "version", offeredVersion, "force", forceUpdate,
+                "url", updateUrl.Length > 0 ? updateUrl : "http://m.games.example/download/forest-" + offeredVersion + ".apk",
+                "description", Esc(updateNote.Length > 0 ? updateNote : "发现新版本 " + offeredVersion + "\n请下载更新后继续游戏。")));
             return Obj("Version", new Raw(Arr(rows)));
         }
 

@@ -662,18 +662,19 @@ namespace GameServer
         {
             var a = s.Account;
             var now = DateTime.UtcNow;
-            if (a.Gold >= opt.AlmsThreshold)
-            {
-                Log(a.Name + " alms refused: gold " + a.Gold);
-                Send(s, new Msg(0x6009, 30).U32(0u).U32(0u));
-                return;
-            }
+            // The cooldown first: a grant lifts gold over the threshold, so checked later it would never show.
             double since = (now - a.LastAlms).TotalSeconds;
             if (since < opt.AlmsCooldownSeconds)
             {
                 uint left = (uint)Math.Ceiling(opt.AlmsCooldownSeconds - since);
                 Log(a.Name + " alms refused: " + left + " s cooldown left");
                 Send(s, new Msg(0x6009, 1).U32(0u).U32(left));
+                return;
+            }
+            if (a.Gold >= opt.AlmsThreshold)
+            {
+                Log(a.Name + " alms refused: gold " + a.Gold);
+                Send(s, new Msg(0x6009, 30).U32(0u).U32(0u));
                 return;
             }
             a.Gold += opt.AlmsGrant;

@@ -384,6 +384,10 @@ namespace Player
             s.MusicCheckBox.startsChecked = false;
             s.MusicCheckBox.eventReceiver = go;
             s.MusicCheckBox.functionName = "On_MusicCheckBoxChanged";
+            // Plain on/off boxes: the fill gave these game-side checkboxes a radio root, which
+            // would make them ignore being unchecked.
+            s.SfxCheckBox.radioButtonRoot = null;
+            s.MusicCheckBox.radioButtonRoot = null;
             s.SfxSlider.eventReceiver = go;
             s.SfxSlider.functionName = "On_SfxSliderChange";
             s.MusicSlider.eventReceiver = go;
@@ -403,6 +407,10 @@ namespace Player
             {
                 PlayerItem item = SceneKit.Add<PlayerItem>(go, "PlayerItem" + (i + 1));
                 Button(item.gameObject, null, item.gameObject, "On_ItemClicked");
+                // The chat bubble sits beside its item, not under it: the item's recursive Show
+                // would otherwise bring back an old message.
+                item.MessageItem.transform.parent = go.transform;
+                item.MessageItem.gameObject.name = "Bubble" + (i + 1);
                 p.Items[i] = item;
             }
             return p;

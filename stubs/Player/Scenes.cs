@@ -172,11 +172,12 @@ namespace Player
             page.RoomTypeSprites = new string[] { "room_trainee", "room_junior", "room_midlevel", "room_senior" };
 
             TableItem item = SceneKit.Add<TableItem>(templates, "TableItem");
-            item.PlayerNameLabels = new UILabel[6];
-            item.PlayerIconSprites = new UISprite[6];
-            for (int i = 0; i < 6; i++)
+            // SetUser indexes the labels by the chair id, and chairs are 1-6: slot 0 stays unused.
+            item.PlayerNameLabels = new UILabel[7];
+            item.PlayerIconSprites = new UISprite[7];
+            for (int i = 0; i < 7; i++)
             {
-                GameObject chair = SceneKit.Child(item.gameObject, "Chair" + (i + 1));
+                GameObject chair = SceneKit.Child(item.gameObject, "Chair" + i);
                 item.PlayerIconSprites[i] = SceneKit.Add<UISprite>(chair, "Icon");
                 item.PlayerNameLabels[i] = SceneKit.Add<UILabel>(chair, "Name");
             }

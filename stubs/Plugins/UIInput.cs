@@ -33,15 +33,10 @@ public class UIInput : MonoBehaviour
         }
     }
 
-    // The project's addition: redraw the label from the text, masked when isPassword and
-    // there is text (the hint stays readable).
+    // The project's addition: redraw the label from the text.
     public void Updateinput()
     {
         UpdateLabel();
-        if (label != null)
-        {
-            label.password = isPassword && mText.Length > 0;
-        }
     }
 
     private void Init()
@@ -49,16 +44,17 @@ public class UIInput : MonoBehaviour
         if (mDefaultText == null && label != null)
         {
             mDefaultText = label.text;
-            label.password = isPassword;
         }
     }
 
+    // Masked when isPassword and there is text (the hint stays readable).
     private void UpdateLabel()
     {
         Init();
         if (label != null)
         {
             label.text = mText.Length == 0 && !mSelected ? mDefaultText : mText;
+            label.password = isPassword && mText.Length > 0;
         }
     }
 

@@ -17,7 +17,6 @@ public class OfflineGameTests
         Directory.CreateDirectory(dataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         // Portal requests go to a closed local port: the offline game needs no network.
-        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
     }
 
     [Fact]

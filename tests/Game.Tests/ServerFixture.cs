@@ -1,10 +1,7 @@
 // The online tests' setting: the server stand-ins (TCP game server and HTTP portal) run in-process
-// on 127.0.0.1:7001 / :8080 with short round timings, and the client is pointed at them the way
-// the start command does (GAME_SERVER_HOST, the HTTP proxy).
+// on 127.0.0.1:7001 / :8080 with short round timings (the client is pointed at them in TestSetup.cs).
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Http;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -20,8 +17,6 @@ public sealed class ServerFixture : IDisposable
         string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-        Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1");
-        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:8080");
 
         Store = AccountStore.Load(Path.Combine(AppContext.BaseDirectory, "accounts.txt"));
         mServer = new Server(Store, new ServerOptions { BettingSeconds = 3, ResultSeconds = 1, WaitSeconds = 3, StartDelaySeconds = 1, Log = s => { } });
@@ -63,5 +58,6 @@ public abstract class OnlineTest : IDisposable
     public void Dispose()
     {
         Engine.Shutdown();
+        GlobalData.Instance.Reset(true); // the next start is logged out, as a new process would be
     }
 }

@@ -12,7 +12,6 @@ public class StartupTests
         string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:8080");
     }
 
     [Fact]
