@@ -1,6 +1,6 @@
 // Part of the Unity-player stand-in (stubs/Player): the player itself. It registers the scenes,
 // loads "Loading", runs frames of 1/30 s and carries out the typed commands of DESIGN.md:
-// wait, click, type, check, key escape, show, quit.
+// wait, click, type, check, slide (a scroll bar or slider dragged), key escape, show, quit.
 // Objects are named by their path from the scene root (MenuManager/LoginPage/AccountInput) or by
 // any unique tail of it; among siblings of one name the second and later are name#2, name#3, ...
 using System;
@@ -74,6 +74,15 @@ namespace Player
                         UICheckbox box = FindComponent<UICheckbox>(words[1], output);
                         if (box != null)
                             box.isChecked = words[2] == "on";
+                        break;
+                    case "slide":
+                        if (words.Length < 3 || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+                            return Error(output, "usage: slide <object> <0..1>");
+                        GameObject bar = Find(words[1], output);
+                        if (bar != null && bar.GetComponent<UIScrollBar>() != null)
+                            bar.GetComponent<UIScrollBar>().scrollValue = value;
+                        else if (bar != null && bar.GetComponent<UISlider>() != null)
+                            bar.GetComponent<UISlider>().sliderValue = value;
                         break;
                     case "key":
                         if (words.Length < 2 || words[1] != "escape")

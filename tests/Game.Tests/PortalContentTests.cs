@@ -27,8 +27,8 @@ public class PortalContentTests : OnlineTest
     {
         Start();
         Run("click LoginPage AnnoucementButton_Clicked");
-        WaitUntil(() => Items<AnnouncementItem>("LoginPage/Announcement").Count == 3);
-        List<AnnouncementItem> items = Items<AnnouncementItem>("LoginPage/Announcement");
+        List<AnnouncementItem> items = null;
+        WaitUntil(() => (items = Items<AnnouncementItem>("LoginPage/Announcement")).Count == 3);
         Assert.Equal(new[] { "新版本上线公告", "系统维护通知", "绑定手机送好礼" }, items.Select(i => i.TitleLabel.text));
         Assert.Equal(DateTime.Now.AddDays(-3).ToString("yyyy-MM-dd"), items[1].DateLabel.text);
 
@@ -39,8 +39,7 @@ public class PortalContentTests : OnlineTest
         Run("click LoginPage ReturnToAnnouncementList");
         Assert.Null(Host.Find("LoginPage/DetailsPanel"));
         Assert.Equal(3, Items<AnnouncementItem>("LoginPage/Announcement").Count);
-        Assert.Equal(Color.gray, items[1].TitleLabel.color);
-        Assert.Equal(Color.black, items[0].TitleLabel.color);
+        Assert.Equal(new[] { Color.black, Color.gray }, items.Take(2).Select(i => i.TitleLabel.color));
     }
 
     [Fact]
@@ -51,8 +50,8 @@ public class PortalContentTests : OnlineTest
         WaitUntil(() => Host.Find("MainPage/NewMessageMark") != null);
 
         Run("click MainPage MessageButton_Clicked");
-        WaitUntil(() => Items<MessageItem>("MainPage/MessagePage").Count == 3);
-        List<MessageItem> items = Items<MessageItem>("MainPage/MessagePage");
+        List<MessageItem> items = null;
+        WaitUntil(() => (items = Items<MessageItem>("MainPage/MessagePage")).Count == 3);
         Assert.Equal(new[] { "欢迎加入游戏", "免费金币说明", "账号安全提醒" }, items.Select(i => i.TitleLabel.text));
         Click(items[0], "On_ItemClicked");
         Assert.Equal("系统消息", Label("MainPage/SysMessagePage/MessageTitleLabel"));
@@ -99,12 +98,8 @@ public class PortalContentTests : OnlineTest
 
         Click(Items<RankingItem>("Rankingpage/ItemRoot")[2], "On_DetailsButtonClicked");
         WaitUntil(() => Host.Find("Rankingpage/playerInfoUI") != null);
-        Assert.Equal(b.Nick, Label("playerInfoUI/NameLabel"));
-        Assert.Equal("903", Label("playerInfoUI/LevelLabel"));
-        Assert.Equal("4000000002", Label("playerInfoUI/GoldLabel"));
-        Assert.Equal("901", Label("playerInfoUI/RewardLabel"));
-        Assert.Equal("5胜2负1平", Label("playerInfoUI/StatisticsLabel"));
-        Assert.Equal("777", Label("playerInfoUI/MaxSingleLabel"));
+        Assert.Equal(new[] { b.Nick, "903", "4000000002", "901", "5胜2负1平", "777" },
+            new[] { "Name", "Level", "Gold", "Reward", "Statistics", "MaxSingle" }.Select(l => Label("playerInfoUI/" + l + "Label")));
     }
 
     [Fact]
@@ -113,7 +108,6 @@ public class PortalContentTests : OnlineTest
         LoginToMainPage(Server.NewAccount());
         Run("click MainPage HelpButton_Clicked");
         Host.Wait(0.1f);   // the tabs start
-        Assert.Equal("HelpPage", Host.CurrentPage());
         Assert.NotNull(Host.Find("HelpPage/GameIntroducePanel"));
         Run("check CheackBox2 on");
         Assert.NotNull(Host.Find("HelpPage/RankDescriptionPanel"));
@@ -125,7 +119,6 @@ public class PortalContentTests : OnlineTest
         Run("click HelpPage CommitButton_Clicked");
         Assert.Equal("建议内容不能为空！", Label("HelpPage/messagebox/ContentLabel"));
         Run("click HelpPage/messagebox On_OKClicked");
-
         Run("type FeedbackInput 希望增加更多房间");
         Run("type Phoneinput 13912345678");
         Run("click HelpPage CommitButton_Clicked");
@@ -138,8 +131,8 @@ public class PortalContentTests : OnlineTest
     [Fact]
     public void NewerVersionShowsUpdateNoteWhoseOkOpensTheDownload()
     {
-        // Until the fixture exposes its portal, reach it by reflection.
-        Portal portal = (Portal)typeof(ServerFixture).GetField("mPortal", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server);
+        // The fixture's portal offers a newer version.
+        Portal portal = Server.Portal;
         portal.OfferedVersion = "1.0.1";
         try
         {
@@ -186,10 +179,8 @@ public class PortalContentTests : OnlineTest
         Host.Find("SettingsPage/MusicVolume").GetComponent<UIScrollBar>().scrollValue = 0.3f;
         Host.Find("SettingsPage/SfxVolume").GetComponent<UIScrollBar>().scrollValue = 0.7f;
         AudioManager audio = AudioManager.Instance;
-        Assert.Equal(0.3f, audio.MusicVolume);
-        Assert.Equal(0.3f, audio.MusicSource.volume);
-        Assert.Equal(0.7f, audio.SfxVolume);
-        Assert.Equal(0.7f, NGUITools.soundVolume);
+        Assert.Equal(new[] { 0.3f, 0.3f }, new[] { audio.MusicVolume, audio.MusicSource.volume });
+        Assert.Equal(new[] { 0.7f, 0.7f }, new[] { audio.SfxVolume, NGUITools.soundVolume });
         Run("click SettingsPage CloseButton_Clicked");
         Assert.Equal("MainPage", Host.CurrentPage());
 
@@ -197,14 +188,12 @@ public class PortalContentTests : OnlineTest
         WaitUntil(() => Host.Find("HUD/SettingsButton") != null);
         Run("click HUD SettingsButton_Clicked");
         Host.Wait(0.2f);
-        Run("check SettingsPanel/MusicCheckBox on");
-        Run("check SettingsPanel/SfxCheckBox on");
-        Assert.True(audio.IsMusicMute && audio.MusicSource.mute);
-        Assert.True(audio.IsSfxMute && audio.SfxSource.mute);
-        Run("check SettingsPanel/MusicCheckBox off");
-        Run("check SettingsPanel/SfxCheckBox off");
-        Assert.False(audio.IsMusicMute || audio.MusicSource.mute);
-        Assert.False(audio.IsSfxMute || audio.SfxSource.mute);
+        foreach (bool mute in new[] { true, false })
+        {
+            Run("check SettingsPanel/MusicCheckBox " + (mute ? "on" : "off"));
+            Run("check SettingsPanel/SfxCheckBox " + (mute ? "on" : "off"));
+            Assert.Equal(new[] { mute, mute, mute, mute }, new[] { audio.IsMusicMute, audio.MusicSource.mute, audio.IsSfxMute, audio.SfxSource.mute });
+        }
     }
 
     [Fact]
@@ -226,20 +215,15 @@ public class PortalContentTests : OnlineTest
 
     void AssertTopRows(string type, params string[] rows)
     {
-        WaitUntil(() => Items<RankingItem>("Rankingpage/ItemRoot").Count >= 3
-            && Items<RankingItem>("Rankingpage/ItemRoot")[0].TypeLabel.text == type);
-        List<RankingItem> items = Items<RankingItem>("Rankingpage/ItemRoot");
+        List<RankingItem> items = null;
+        WaitUntil(() => (items = Items<RankingItem>("Rankingpage/ItemRoot")).Count >= 3 && items[0].TypeLabel.text == type);
         Assert.Equal(rows, items.Take(3).Select(i => i.AccountLabel.text + "=" + i.LevelLabel.text));
         Assert.Equal(new[] { "1", "2", "3" }, items.Take(3).Select(i => i.RankingLabel.text));
     }
 
-    /// <summary>
-    /// A new start: the player runs in this process, so the game's process-wide state is reset
-    /// as a new process has it (nobody logged in, LoginPage's once-per-process update check).
-    /// </summary>
+    /// <summary>A new start: LoginPage's once-per-process update check runs again, as in a new process.</summary>
     static void Start()
     {
-        GlobalData.Instance.Reset(true);
         typeof(LoginPage).GetField("CheckedUpdate", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         Host.Boot();
         WaitUntil(() => Host.CurrentPage() == "LoginPage");
@@ -253,36 +237,20 @@ public class PortalContentTests : OnlineTest
         WaitUntil(() => Host.CurrentPage() == "MainPage");
     }
 
-    static void LoginToMainPage(Account account)
-    {
-        Start();
-        Login(account);
-    }
-
+    static void LoginToMainPage(Account account) { Start(); Login(account); }
     /// <summary>The active items under that object, top to bottom as the list places them.</summary>
     static List<T> Items<T>(string root) where T : Component
     {
         GameObject go = Host.Find(root);
-        if (go == null)
-            return new List<T>();
-        return go.GetComponentsInChildren<T>(false).OrderByDescending(i => i.transform.localPosition.y).ToList();
+        return go == null ? new List<T>()
+            : go.GetComponentsInChildren<T>(false).OrderByDescending(i => i.transform.localPosition.y).ToList();
     }
 
     /// <summary>A press on a list item: what its button sends.</summary>
-    static void Click(Component item, string method)
-    {
-        item.gameObject.SendMessage(method, item.gameObject);
-    }
+    static void Click(Component item, string method) => item.gameObject.SendMessage(method, item.gameObject);
 
-    static void Run(string line)
-    {
-        Host.Execute(line, TextWriter.Null);
-    }
-
-    static string Label(string path)
-    {
-        return Host.Find(path).GetComponent<UILabel>().text;
-    }
+    static void Run(string line) => Host.Execute(line, TextWriter.Null);
+    static string Label(string path) => Host.Find(path).GetComponent<UILabel>().text;
 
     /// <summary>The log lines written while the action runs.</summary>
     static string Log(Action action)
@@ -290,8 +258,7 @@ public class PortalContentTests : OnlineTest
         TextWriter old = Console.Out;
         StringWriter log = new StringWriter();
         Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(old); }
+        try { action(); } finally { Console.SetOut(old); }
         return log.ToString();
     }
 

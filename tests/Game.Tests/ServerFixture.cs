@@ -10,7 +10,7 @@ public sealed class ServerFixture : IDisposable
 {
     public readonly AccountStore Store;
     readonly Server mServer;
-    readonly Portal mPortal;
+    public readonly Portal Portal;
 
     public ServerFixture()
     {
@@ -21,8 +21,8 @@ public sealed class ServerFixture : IDisposable
         Store = AccountStore.Load(Path.Combine(AppContext.BaseDirectory, "accounts.txt"));
         mServer = new Server(Store, new ServerOptions { BettingSeconds = 3, ResultSeconds = 1, WaitSeconds = 3, StartDelaySeconds = 1, Log = s => { } });
         mServer.Start(7001);
-        mPortal = new Portal(Store, new string[0]);
-        mPortal.Start("127.0.0.1", 8080);
+        Portal = new Portal(Store, new string[0]);
+        Portal.Start("127.0.0.1", 8080);
     }
 
     /// <summary>A fresh account for one test, so tests don't share gold or passwords.</summary>
@@ -34,7 +34,7 @@ public sealed class ServerFixture : IDisposable
 
     public void Dispose()
     {
-        mPortal.Stop();
+        Portal.Stop();
         mServer.Stop();
     }
 }
