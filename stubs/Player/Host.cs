@@ -124,18 +124,21 @@ namespace Player
                     output.WriteLine(entry.Key + ": " + label.processedText.Replace("\n", "\\n"));
                 DigitDisplay number = entry.Value.GetComponent<DigitDisplay>();
                 if (number != null)
-                    output.WriteLine(entry.Key + ": " + Digits(number));
+                    output.WriteLine(entry.Key + ": " + Digits(number.DigitSpriteNames, number.DigitSprites));
+                Timer timer = entry.Value.GetComponent<Timer>();
+                if (timer != null && timer.DisplayRoot.enabled)
+                    output.WriteLine(entry.Key + ": " + Digits(timer.DigitSpriteNames, timer.UnitsDigit, timer.TensDigit));
             }
             output.WriteLine("page: " + CurrentPage());
         }
 
-        /// <summary>The number a DigitDisplay draws: its enabled digit sprites, highest first.</summary>
-        static string Digits(DigitDisplay number)
+        /// <summary>The number digit sprites draw (lowest digit first): the shown ones, highest first.</summary>
+        static string Digits(string[] names, params UISprite[] sprites)
         {
             string text = string.Empty;
-            foreach (UISprite sprite in number.DigitSprites)
+            foreach (UISprite sprite in sprites)
                 if (sprite != null && sprite.enabled && sprite.gameObject.active)
-                    text = Array.IndexOf(number.DigitSpriteNames, sprite.spriteName) + text;
+                    text = Array.IndexOf(names, sprite.spriteName) + text;
             return text;
         }
 
