@@ -13,10 +13,8 @@ public class OfflineGameTests
 
     public OfflineGameTests()
     {
-        string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dataDir);
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-        // Portal requests go to a closed local port: the offline game needs no network.
+        TestSetup.FreshDataDir();
+        // No portal runs here: its requests fail, and the offline game needs no network.
     }
 
     [Fact]
@@ -211,7 +209,7 @@ public class OfflineGameTests
     static void EndRound()
     {
         WaitUntil(() => !GamePlay.Instance.IsBeting, 35f);
-        WaitUntil(() => GamePlay.Instance.IsBeting, 70f);
+        WaitUntil(() => GamePlay.Instance.IsBeting, 90f);    // special 5 waits up to 13 x 5 + 10 s
     }
 
     /// <summary>The player's stake on a slot, as its digit display shows it.</summary>

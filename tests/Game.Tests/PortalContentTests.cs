@@ -14,12 +14,10 @@ using Xunit;
 
 public class PortalContentTests : OnlineTest
 {
-    readonly string mDataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    readonly string mDataDir = TestSetup.FreshDataDir();
 
     public PortalContentTests(ServerFixture server) : base(server)
     {
-        Directory.CreateDirectory(mDataDir);
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", mDataDir);
     }
 
     [Fact]

@@ -14,9 +14,7 @@ public sealed class ServerFixture : IDisposable
 
     public ServerFixture()
     {
-        string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dataDir);
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        TestSetup.FreshDataDir();
 
         Store = AccountStore.Load(Path.Combine(AppContext.BaseDirectory, "accounts.txt"));
         mServer = new Server(Store, new ServerOptions { BettingSeconds = 3, ResultSeconds = 1, WaitSeconds = 3, StartDelaySeconds = 1, Log = s => { } });

@@ -1,7 +1,5 @@
 // Part of the Unity-player stand-in's tests: the start-up job (DESIGN.md job 1) through the host,
 // with no server running (the portal requests just fail).
-using System;
-using System.IO;
 using Player;
 using Xunit;
 
@@ -9,9 +7,7 @@ public class StartupTests
 {
     public StartupTests()
     {
-        string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dataDir);
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        TestSetup.FreshDataDir();
     }
 
     [Fact]
