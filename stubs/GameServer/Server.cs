@@ -244,14 +244,6 @@ namespace GameServer
                         PayGameEx(s, v);
                         break;
                     }
-                case 0x1011:
-                    {
-                        r.U32();
-                        string text = r.Str();
-                        if (s.Table != null)
-                            foreach (var o in s.Table.Seated) Send(o, new Msg(0xB011).U32(s.Account.UserId).Str(text));
-                        break;
-                    }
                 case 0x1015:
                     {
                         r.U32();

@@ -36,12 +36,12 @@ namespace Player
         /// Fills every null public field of c whose type is a GameObject or a concrete component with
         /// a new child object named after the field (recursively for the new components), the way a
         /// scene holds them. Arrays, lists and fields already set are left to the caller.
-        /// </summary>
         /// A field typed as a component that is being filled further up points back at it (a panel's
         /// owner page); pages themselves are never created as fillers. In engine and NGUI components
         /// only component fields are filled (their GameObject/Transform fields, such as a checkbox's
         /// eventReceiver or radioButtonRoot, keep their defaults). Fields named ...Template or
         /// ...Prefab are left to the caller: templates and prefabs live outside the hierarchy.
+        /// </summary>
         public static T Fill<T>(T c) where T : Component
         {
             Fill(c, new List<Component>());
