@@ -28,6 +28,7 @@ public class SettingsPage : MenuPage
     private void OnMusicVolume_Changed(UIScrollBar sb)
     {
         AudioManager.Instance.MusicVolume = MusicVolume.scrollValue;
+        PlayerPrefs.SetFloat("musicvolume", MusicVolume.scrollValue);
     }
 
     private void SfxVolume_Changed(UIScrollBar sb)

@@ -68,7 +68,7 @@ public class UserDataPage : MenuPage
         // Shows wins, losses and draws as "N胜N负N平".
         WinLabel.text = string.Format("{0}胜{1}负{2}平", GlobalData.Instance.PlayerInfo.WinCount, 
             GlobalData.Instance.PlayerInfo.LostCount, GlobalData.Instance.PlayerInfo.TierCount);
-        MaxWinLabel.text = "0";
+        MaxWinLabel.text = GlobalData.Instance.PlayerInfo.WinOnce.ToString();
         // Avatar ids are folded to 0 or 1, the same as the table icons.
         UserHeadIcon.spriteName = AvatarManager.Instance.GetBigAvatarById((byte)(GlobalData.Instance.PlayerInfo.Avatar % 2));
     }

@@ -92,13 +92,14 @@ public class OnlineMenuTests : OnlineTest
     public void UserDataPageShowsTheAccountAndChangeAvatarReturnsToIt()
     {
         Account account = Server.NewAccount();
-        lock (Server.Store.Sync) { account.Win = 3; account.Lost = 2; account.Tie = 1; }
+        lock (Server.Store.Sync) { account.Win = 3; account.Lost = 2; account.Tie = 1; account.MaxWin = 340; }
         LoginToMainPage(account);
 
         Run("click MainPage InformationButton_Clicked");
         Assert.Equal("UserDataPage", Host.CurrentPage());
         Assert.Equal(account.Name, Label("UserDataPage/AccountLabel"));
         Assert.Equal("3胜2负1平", Label("UserDataPage/WinLabel"));
+        Assert.Equal("340", Label("UserDataPage/MaxWinLabel"));
         Assert.Equal("avatar_big_male", Sprite("UserDataPage/UserHeadIcon"));
 
         Run("click UserDataPage OnModifyHeadIcon_Clicked");

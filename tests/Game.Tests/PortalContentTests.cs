@@ -181,6 +181,17 @@ public class PortalContentTests : OnlineTest
         Assert.Equal(new[] { 0.7f, 0.7f }, new[] { audio.SfxVolume, NGUITools.soundVolume });
         Run("click SettingsPage CloseButton_Clicked");
         Assert.Equal("MainPage", Host.CurrentPage());
+        Assert.Equal(0.3f, PlayerPrefs.GetFloat("musicvolume"));
+
+        // A new start wakes the page with the stored music volume.
+        Engine.Shutdown();
+        Start();
+        Run("click LoginPage OfflineModeButton_Clicked");
+        WaitUntil(() => Host.CurrentPage() == "MainPage");
+        Run("click MainPage SetButton_Clicked");
+        audio = AudioManager.Instance;
+        Assert.Equal(new[] { 0.3f, 0.3f }, new[] { Host.Find("SettingsPage/MusicVolume").GetComponent<UIScrollBar>().scrollValue, audio.MusicVolume });
+        Run("click SettingsPage CloseButton_Clicked");
 
         Run("click MainPage SingleMode_Clicked");
         WaitUntil(() => Host.Find("HUD/SettingsButton") != null);
