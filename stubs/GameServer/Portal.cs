@@ -96,8 +96,8 @@ namespace GameServer
                         }
                         int length = 0;
                         if (headers.TryGetValue("Content-Length", out v)) int.TryParse(v, out length);
-                        var body = ReadExactly(stream, length);
-                        if (body == null) return;
+                        var body = new byte[length];
+                        stream.ReadExactly(body);   // a peer closing early ends the connection (EndOfStreamException)
 
                         var req = new Request { Method = first[0].ToUpperInvariant() };
                         string target = first[1];
@@ -162,19 +162,6 @@ namespace GameServer
                 }
                 if (n > 65536) return null;
             }
-        }
-
-        static byte[] ReadExactly(Stream s, int length)
-        {
-            var data = new byte[length];
-            int got = 0;
-            while (got < length)
-            {
-                int r = s.Read(data, got, length - got);
-                if (r <= 0) return null;
-                got += r;
-            }
-            return data;
         }
 
         // Form bodies turn '+' into a space; GET queries are built unescaped by the client, so a

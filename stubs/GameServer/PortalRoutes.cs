@@ -399,10 +399,10 @@ namespace GameServer
             return sb.ToString();
         }
 
-        static string Md5(string s)
+        // Lower-case hex MD5 of the UTF-8 text (registration tokens; the TCP login's password hash).
+        internal static string Md5(string s)
         {
-            var hash = MD5.HashData(Encoding.UTF8.GetBytes(s));
-            return Convert.ToHexString(hash).ToLowerInvariant();
+            return Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(s)));
         }
 
         // Free text for fields the client passes through WWW.UnEscapeURL: every byte outside

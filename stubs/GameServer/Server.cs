@@ -5,8 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
 
 namespace GameServer
@@ -260,7 +258,7 @@ namespace GameServer
 
         public static string HashPassword(string plain)
         {
-            return Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes((plain ?? "") + PasswordKey)));
+            return Portal.Md5((plain ?? "") + PasswordKey);
         }
 
         void LoginAuth(Session s, Req r)
@@ -372,7 +370,7 @@ namespace GameServer
                 var t = room.Tables[i];
                 var seated = t.Seated.ToList();
                 m.U16(t.Id).U16(seated.Count);
-                foreach (var o in seated) m.U32(o.Account.UserId).U16(o.Chair).U8(o.Account.Sex).U8(0).Str(Nick(o.Account));
+                foreach (var o in seated) SeatRecord(m, o);
             }
             Send(s, m);
         }
@@ -595,19 +593,19 @@ namespace GameServer
         Msg AckPay(Table t, Session s)
         {
             var a = s.Account;
-            var tot = Totals(t);
-            var m = new Msg(0x600F).U32(a.Gold).U32(a.Money).U32(a.Reward);
-            for (int i = 0; i < 15; i++) m.U32(s.Stake[i]);
-            for (int i = 0; i < 15; i++) m.U32(tot[i]);
-            for (int i = 0; i < 15; i++) m.U32(tot[i]);
-            return m;
+            return Stakes(new Msg(0x600F).U32(a.Gold).U32(a.Money).U32(a.Reward), t, s);
         }
 
         Msg NtyPay(Table t, Session s)
         {
             var a = s.Account;
+            return Stakes(new Msg(0xB00F).U32(a.UserId).I32(a.Gold).I32(a.Money).I32(a.Reward), t, s);
+        }
+
+        // The bettor's own stakes, then the table totals twice (both pay messages end this way).
+        Msg Stakes(Msg m, Table t, Session s)
+        {
             var tot = Totals(t);
-            var m = new Msg(0xB00F).U32(a.UserId).I32(a.Gold).I32(a.Money).I32(a.Reward);
             for (int i = 0; i < 15; i++) m.U32(s.Stake[i]);
             for (int i = 0; i < 15; i++) m.U32(tot[i]);
             for (int i = 0; i < 15; i++) m.U32(tot[i]);

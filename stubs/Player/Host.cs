@@ -164,11 +164,12 @@ namespace Player
         static GameObject Find(string path, TextWriter output)
         {
             path = path.Trim('/');
+            Func<string, bool> matches = key => key == path || key.EndsWith("/" + path, StringComparison.Ordinal);
             List<string> found = new List<string>();
             GameObject result = null;
             foreach (KeyValuePair<string, GameObject> entry in Objects(true))
             {
-                if (entry.Key == path || entry.Key.EndsWith("/" + path, StringComparison.Ordinal))
+                if (matches(entry.Key))
                 {
                     found.Add(entry.Key);
                     result = entry.Value;
@@ -182,7 +183,7 @@ namespace Player
             {
                 bool hidden = false;
                 foreach (KeyValuePair<string, GameObject> entry in Objects(false))
-                    hidden |= entry.Key == path || entry.Key.EndsWith("/" + path, StringComparison.Ordinal);
+                    hidden |= matches(entry.Key);
                 output.WriteLine(hidden ? "error: object not active: " + path : "error: no object " + path);
             }
             return null;
