@@ -46,7 +46,8 @@ public class AudioManager : MonoBehaviour
         {
             mSfxVolume = value;
             SfxSource.volume = value;
-            NGUITools.soundVolume = value;
+            // While effects are muted NGUI sounds stay at 0; unmuting restores this volume.
+            NGUITools.soundVolume = mMuteSfx ? 0.0f : value;
         }
     }
     public float MusicVolume
@@ -102,6 +103,7 @@ public class AudioManager : MonoBehaviour
         MusicSource.mute = mMuteMusic;
         SfxSource.mute = mMuteSfx;
         MusicSource.volume = mMusicVolume;
+        SfxSource.volume = mSfxVolume;
         NGUITools.soundVolume = mSfxVolume;
         MusicSource.Play();
     }
@@ -115,7 +117,8 @@ public class AudioManager : MonoBehaviour
     }
     public void PlaySound(AudioClip clip)
     {
-        SfxSource.PlayOneShot(clip, mSfxVolume);
+        // SfxSource.volume already holds the effect volume, so the clip plays at full scale.
+        SfxSource.PlayOneShot(clip);
     }
     public void PlayMusic(AudioClip music)
     {

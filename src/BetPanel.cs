@@ -31,9 +31,8 @@ public class BetPanel : MonoBehaviour
 
     void Update()
     {
-        // && binds tighter than ||, so before the first run PlayerInfo is read even when it is
-        // null.
-        if (!mInitialized || GamePlay.Instance.PlayerInfo != null && mLastGold != GamePlay.Instance.PlayerInfo.Gold)
+        // Nothing is drawn until PlayerInfo is there, on the first run too.
+        if (GamePlay.Instance.PlayerInfo != null && (!mInitialized || mLastGold != GamePlay.Instance.PlayerInfo.Gold))
         {
             mInitialized = true;
             mLastGold = GamePlay.Instance.PlayerInfo.Gold;

@@ -185,13 +185,11 @@ public class BindPhonepage : MenuPage
         base.Enter();
         
         GetAuthCodeTimeLabel.gameObject.SetActiveRecursively(false);
-        // The sprite is applied before normalSprite is reset, so it shows the previous value until
-        // the next change.
-        GetAuthCodeButton.target.spriteName = GetAuthCodeButton.normalSprite;
-        GetAuthCodeButton.target.MakePixelPerfect();
         GetAuthCodeButton.normalSprite = InitialAuthCodeSprites[0];
         GetAuthCodeButton.hoverSprite = InitialAuthCodeSprites[1];
         GetAuthCodeButton.pressedSprite = InitialAuthCodeSprites[2];
+        GetAuthCodeButton.target.spriteName = GetAuthCodeButton.normalSprite;
+        GetAuthCodeButton.target.MakePixelPerfect();
         
         MessageBox.Reset();
     }

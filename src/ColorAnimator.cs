@@ -63,14 +63,13 @@ public class ColorAnimator : MonoBehaviour {
     /// <param name="animal">目標動物</param>
     public void TweenTo(RoundMode mode, LightColor color, AnimalController animal)
     {
-        mTargetLightColor = color;
-
         // LightColor values start at 1 for LightColors[0]. Out-of-range values keep the old color
         // and timer, but mode and animal are still replaced.
         int index = (int)color - 1;
 
         if (index >= 0 && index < LightColors.Length)
         {
+            mTargetLightColor = color;
             TweenTo(LightColors[index]);
             mColorOffset = index;
         }

@@ -26,8 +26,8 @@ public class FadeScreen : MonoBehaviour {
 	}
 	
 	void UpdateFade() {
-		// Lerp clamps TimeLeft to 0..1, so alpha stays mStart while TimeLeft is 1 or more.
-		BlackSprite.alpha = Mathf.Lerp(mEnd, mStart, mCountdown.TimeLeft);
+		// The share of the fade time left runs from 1 to 0, so alpha moves evenly from mStart to mEnd.
+		BlackSprite.alpha = Mathf.Lerp(mEnd, mStart, mCountdown.TimeLeft / mCountdown.MaxTime);
 	}
 	
 	void EndFade() {

@@ -243,8 +243,7 @@ public class GamePlay : MonoBehaviour
 	
 	public void ContinueLastBet()
 	{
-		// mAutoSlots holds per-rate amounts (divided in Ack_EndRound) but is compared against gold
-		// and sent as is, so the total is only comparable to gold when the rate is 1.
+		// mAutoSlots holds the last round's stake in gold, so it is compared with gold and sent as is.
 		if (mAutoTotalBet <= mPlayerInfo.Gold && mAutoTotalBet > 0)
 			mServer.PayGame(mAutoSlots);
 	}
@@ -489,9 +488,8 @@ public class GamePlay : MonoBehaviour
 			mAutoTotalBet = 0;
 			for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
 			{
-				// Integer division by the room rate stores chips per rate. A stake of 1010 at rate
-				// 20 becomes 50 and loses 10.
-				mAutoSlots[i] = mCurrentSlots[i] / (uint)mRoomRate;
+				// The whole stake in gold is kept, as ContinueLastBet sends it and compares it with gold.
+				mAutoSlots[i] = mCurrentSlots[i];
 				mAutoTotalBet += mAutoSlots[i];
 			}
 		}

@@ -53,7 +53,8 @@ public class GameTableInfo
 		{
 			for (int i = 1; i < GameConstants.MAX_USER_PER_TABLE; i++)
 			{
-				if (Users[i].IsEmpty)
+				// A player already seated keeps their slot and only takes the new chair.
+				if (Users[i].UserId == userId || (Users[i].IsEmpty && GetUserById(userId) == null))
 				{
 					user = Users[i];
 					user.UserId = userId;

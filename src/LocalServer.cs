@@ -56,8 +56,10 @@ public class LocalServer : IServer
 
         InitialOrders();
 
-        // The first round only starts after this short start delay elapses in Update.
+        // The first round only starts after this short start delay elapses in Update; no bets
+        // are taken until then.
         mStartTimer.Enabled = true;
+        mState = State.WAIT_ROUND;
     }
 
 
@@ -124,9 +126,8 @@ public class LocalServer : IServer
                 newTotal += mSlots[i].TotalScore;
             }
 
-            // The check uses gold before the refund, so a new set of bets can be rejected even
-            // when refunding the old ones would have covered it.
-            if (totalCost <= mGold)
+            // The old stakes are refunded first, so they count towards the new total.
+            if (totalCost <= mGold + newTotal)
             {
                 // Example: gold 500, old bets 200, new bets 300 gives 500 + 200 - 300 = 400.
                 mGold = mGold + newTotal - totalCost;
@@ -179,6 +180,7 @@ public class LocalServer : IServer
             mStartTimer.Update(Time.deltaTime);
             if (mStartTimer.IsReady)
             {
+                mState = State.PLAY_ROUND;
                 PrepareNextRound();
                 mPlayCountdown.Restart();
                 mStartTimer.Enabled = false;

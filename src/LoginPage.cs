@@ -166,6 +166,8 @@ public class LoginPage : MenuPage
 				PasswordInput.text = string.Empty;
 				RememberPasswordCheckBox.isChecked = false;
 			}
+			// 自动登录的设置也恢复
+			AutoLoginCheckBox.isChecked = PlayerSettings.AutoLogin;
 
 			return;
 		}

@@ -187,9 +187,8 @@ public class MainPage : MenuPage
 
     private void LogoutButton_Clicked()
     {
-        TReqMsgGetUserInfo request = new TReqMsgGetUserInfo();
-        request.AddUser(1104409u);
-        NetworkManager.Instance.SendMessage(request);
+        // Logging out goes through the same confirmation as the exit button.
+        ExitButton_Clicked();
     }
     
     public override void ProcessMessage(NetMessage message)
@@ -637,6 +636,13 @@ public class MainPage : MenuPage
                 if(order != -1)
                 {
                     SetCurrentTimeout(mFreeGoldUsers[order]);
+                    // A wait that ran out here frees the slot as Enter does, so the next claim's
+                    // record is the one found.
+                    if(GetFreeGoldButton.enabled)
+                    {
+                        mCurrentCount -- ;
+                        mFreeGoldUsers[order].UserId = 0 ;
+                    }
                 }
                 else
                 {

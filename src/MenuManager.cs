@@ -180,6 +180,8 @@ public class MenuManager : MonoBehaviour {
             {
                 mCurrentPage.Exit();
                 mCurrentPage.Hide();
+                // The page has been left, so Enable's switch does not run its Exit again.
+                mCurrentPage = null;
             }
 
             for (int i = 0; i < Pages.Length; i++)

@@ -89,9 +89,15 @@ public class NetBuffer
             mStream.RewindBuffer(mCache, 0, mCacheSize + size - ds);
             while (true) 
             {
+                int position = mStream.Position;
                 NetMessage message = ReadMessage();
                 if (message == null)
                 {
+                    // An unknown command was skipped: the messages after it are still read.
+                    if (mStream.Position != position)
+                    {
+                        continue;
+                    }
                     break;
                 }
 

@@ -323,7 +323,11 @@ public class NetService : MonoBehaviour
             string.Format(MARK_MESSAGE_READ_URL, messageId, userId),
             (JSONObject data) =>
             {
-                Debug.Log(data["status"].str);
+                // data is null when the request failed or the reply was no JSON.
+                if (data != null)
+                {
+                    Debug.Log(data["status"].str);
+                }
             }
         ));
     }
@@ -915,8 +919,12 @@ public class NetService : MonoBehaviour
     {
         WWW www = new WWW(url);
         yield return www;
-        string rawJSONData = www.data.ToString();
-        callback(rawJSONData, userData);
+        // A failed request hands nothing on, so its error text is not parsed as data.
+        if (string.IsNullOrEmpty(www.error))
+        {
+            string rawJSONData = www.data.ToString();
+            callback(rawJSONData, userData);
+        }
     }
 
     /// <summary>

@@ -120,6 +120,7 @@ public class NetworkManager : MonoBehaviour
             {
                 mSocket.Disconnect(false);
                 mSocket.Shutdown(SocketShutdown.Both);
+                mSocket.Close();
             }
             catch (System.Exception)
             {
@@ -264,6 +265,10 @@ public class NetworkManager : MonoBehaviour
             mThreadEvent.Reset();
             mQuitThreadEvent.Reset();
             mQuitSendThreadEvent.Reset();
+
+            // The state is CONNECTED before the threads start, so a drop right after connecting
+            // still becomes DISCONNECTED and raises OnDisconnected.
+            mState = State.CONNECTED;
             
             mThread = new Thread(SocketThreadFunc, 1024*1024);
             mSendThread = new Thread(SendThreadFunc, 1024*1024);
@@ -281,13 +286,17 @@ public class NetworkManager : MonoBehaviour
                 OnConnectionSuccess(this, System.EventArgs.Empty);
                 Debug.Log(string.Format("Connected to {0}", endPoint.Address));
             }
-
-            // The state is set after OnConnectionSuccess runs. A handler that fails leaves the
-            // state at NOT_CONNECTED.
-            mState = State.CONNECTED;
         }
         else
         {
+            // The failed or timed-out socket is closed, so it is not left open until the next
+            // attempt replaces it.
+            if (mSocket != null)
+            {
+                mSocket.Close();
+                mSocket = null;
+            }
+
             if (OnConnectionFailed != null)
             {
                 OnConnectionFailed(this, System.EventArgs.Empty);
@@ -378,8 +387,8 @@ public class NetworkManager : MonoBehaviour
             Socket clientSocket = (Socket)ar.AsyncState;
             clientSocket.EndConnect(ar);
 
-            // EndConnect throws on failure. The exception is swallowed, so ConnectJob then sees
-            // the 5000 ms timeout instead of an early signal.
+            // EndConnect throws on failure; the catch still signals, so ConnectJob reports the
+            // failure at once instead of after the 5000 ms timeout.
             mConnectionState = clientSocket.Connected;
 
             lock(this) {
@@ -389,6 +398,7 @@ public class NetworkManager : MonoBehaviour
             mTimeoutObject.Set();
         }
         catch (System.Exception) {
+            mTimeoutObject.Set();
         }
     }
 

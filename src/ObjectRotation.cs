@@ -10,6 +10,7 @@ public class ObjectRotation : MonoBehaviour
 
     void Update()
     {
-        this.transform.RotateAroundLocal(AroundAxis, Speed * Time.deltaTime);
+        // RotateAroundLocal takes radians.
+        this.transform.RotateAroundLocal(AroundAxis, Speed * Mathf.Deg2Rad * Time.deltaTime);
     }
 }

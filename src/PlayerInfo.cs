@@ -144,6 +144,7 @@ public class PlayerInfo
     {
         mUserId = 0;
         mAccount = string.Empty;
+        mNickname = string.Empty;
         mPassword = string.Empty;
 
         mLevel = 0;
@@ -154,6 +155,7 @@ public class PlayerInfo
         mWinCount = 0;
         mLostCount = 0;
         mTierCount = 0;
+        mMaxWin = 0;
         mPendExp = 0;
         mLevelExp = 0;
         mVip = 0;

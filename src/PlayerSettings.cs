@@ -5,6 +5,7 @@ public class PlayerSettings
     public static void LoadSettings()
     {
         RememberPassword = PlayerPrefs.GetInt("rp", 1) == 1;
+        AutoLogin = PlayerPrefs.GetInt("al", 0) == 1;
         PlayerAccount = PlayerPrefs.GetString("a");
         Password = PlayerPrefs.GetString("p");
     }
@@ -17,6 +18,11 @@ public class PlayerSettings
         {
             PlayerPrefs.SetString("a", PlayerAccount);
             PlayerPrefs.SetString("p", Password);
+        }
+        else
+        {
+            // A password saved earlier is not kept once remembering is turned off.
+            PlayerPrefs.SetString("p", string.Empty);
         }
         PlayerPrefs.Save();
     }

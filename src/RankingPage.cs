@@ -162,6 +162,7 @@ public class RankingPage : MenuPage
             foreach (JSONObject play in PhbCurrent.list)
             {
                 RankingItem item = AppendNewItem();
+                item.unregisterEvent(); // a pooled item may still hold the handler of an earlier list
                 item.registerEvent(onOpenPlayerInfoPanel);
                 item.SetRankingInfo(typeText, index, play["uid"].str, WWW.UnEscapeURL( play["nick"].str ), play[currentPageKey].str);
                 index++;

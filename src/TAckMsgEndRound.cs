@@ -83,7 +83,7 @@ public class TAckMsgEndRound : NetMessage
             LightPosition[i] = 0;
             AnimalPosition[i] = 0;
         }
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < 8; i++)
         {
             Users[i].UserId = uint.MaxValue;
             Users[i].PayGold = 0;
@@ -180,7 +180,7 @@ public class TAckMsgEndRound : NetMessage
             AnimalPosition[i] = target.AnimalPosition[i];
         }
 
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < 8; i++)
         {
             Users[i].UserId = target.Users[i].UserId;
             Users[i].PayGold = target.Users[i].PayGold;

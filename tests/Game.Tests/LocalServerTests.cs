@@ -97,7 +97,7 @@ public class LocalServerTests
     }
 
     [Fact]
-    public void BetsOverTheGoldAreRefused()
+    public void BetsOverTheGoldAreRefusedAndAChangedSetCountsTheRefund()
     {
         mRound = null;
         while (mRound == null)
@@ -107,5 +107,12 @@ public class LocalServerTests
         mServer.PayGame(1, all[0]);
         mServer.PayGame(all);
         Assert.Equal(0u, mRound.GoldAfterBets);
+
+        // A changed set of bets is paid with the refund of the old ones: 9000 staked, 9500 wanted.
+        mServer.PayGame(1, mRound.GoldBefore - 1000);
+        uint[] changed = new uint[15];
+        changed[12] = mRound.GoldBefore - 500;
+        mServer.PayGame(changed);
+        Assert.Equal(500u, mRound.GoldAfterBets);
     }
 }

@@ -193,6 +193,9 @@ public class OfflineGameTests
         Host.Boot();
         Host.Wait(3f);
         Run("click LoginPage SingleMode_Clicked");
+        // The screen darkens evenly over the half-second fade: a fifth of it after 0.1 s.
+        Host.Wait(0.1f);
+        Assert.InRange(FadeScreen.Instance.BlackSprite.alpha, 0.1f, 0.3f);
         WaitUntil(() => GamePlay.Instance != null && GamePlay.Instance.IsBeting, 10f);
         Assert.NotNull(Host.Find("HUD/BetPanel"));
     }

@@ -21,7 +21,7 @@ public class OnlineGameTests : OnlineTest
     public void RoundPaysStakeTimesRateAndGoldMatchesTheServer()
     {
         Account account = Server.NewAccount();
-        EnterRoom1(account);
+        EnterRoom(account, 1);
         WaitUntil(() => GamePlay.Instance.IsBeting);
         // 10 on every slot: one animal slot and one of banker / tie / player always win.
         foreach (BetSlot slot in Host.Find("HUD/BetPanel").GetComponent<BetPanel>().Slots)
@@ -42,10 +42,27 @@ public class OnlineGameTests : OnlineTest
     }
 
     [Fact]
+    public void ContinueLastBetInARoomWithRateRepeatsTheWholeStake()
+    {
+        Account account = Server.NewAccount();
+        lock (Server.Store.Sync)
+            account.Gold = 50000;
+        EnterRoom(account, 2);                          // rate 50: a 10 chip stakes 500 gold
+        WaitUntil(() => GamePlay.Instance.IsBeting);
+        Run("click Bet_Banker On_DoBet");
+        WaitUntil(() => Digits("Bet_Banker/SelfChipLabel") == "10");
+        WaitUntil(() => !GamePlay.Instance.IsBeting);
+        WaitUntil(() => GamePlay.Instance.IsBeting);
+
+        Run("click HUD/BetPanel ContinueBet_Clicked");
+        WaitUntil(() => Digits("Bet_Banker/SelfChipLabel") == "10");
+    }
+
+    [Fact]
     public void TablePageListsTablesWithPlayersAndAClickEntersTheTable()
     {
         Account other = Server.NewAccount();
-        EnterRoom1(Server.NewAccount());
+        EnterRoom(Server.NewAccount(), 1);
         using Peer peer = new Peer(other, 2);
         WaitUntil(() => peer.Poll<TAckMsgLoginTable>() != null);
         int chair = peer.Poll<TAckMsgLoginTable>().uChairId;
@@ -68,7 +85,7 @@ public class OnlineGameTests : OnlineTest
     public void AnotherPlayersBetShowsInTheSlotTotalsAndItsChatMotionInItsBubble()
     {
         Account other = Server.NewAccount();
-        EnterRoom1(Server.NewAccount());
+        EnterRoom(Server.NewAccount(), 1);
         WaitUntil(() => GlobalData.Instance.TableInfo.TableId != 0);
         using Peer peer = new Peer(other, GlobalData.Instance.TableInfo.TableId);
         WaitUntil(() => peer.Poll<TAckMsgLoginTable>() != null);
@@ -92,8 +109,8 @@ public class OnlineGameTests : OnlineTest
 
     // ---- helpers ----------------------------------------------------------------------------
 
-    /// <summary>From the start of the player: login, then room 1 from the main page, into a table.</summary>
-    static void EnterRoom1(Account account)
+    /// <summary>From the start of the player: login, then that room from the main page, into a table.</summary>
+    static void EnterRoom(Account account, int room)
     {
         // A new process starts with fresh statics; the in-process player keeps GlobalData's.
         typeof(GlobalData).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
@@ -103,7 +120,7 @@ public class OnlineGameTests : OnlineTest
         Run("type PasswordInput " + account.Password);
         Run("click LoginPage LoginButton_Clicked");
         WaitUntil(() => Host.CurrentPage() == "MainPage");
-        Run("click MainPage Room1_Clicked");
+        Run("click MainPage Room" + room + "_Clicked");
         WaitUntil(() => Host.Find("HUD/TableLabel") != null && Label("HUD/TableLabel") != "0桌");
     }
 

@@ -20,6 +20,7 @@ public class OnlineMenuTests : OnlineTest
         Account account = Server.NewAccount("secret1");
         SetGold(account, 50000);
         Start();
+        Run("check AutoLoginCheckBox on");
         Login(account.Name, "secret1");
         WaitUntil(() => Host.CurrentPage() == "MainPage");
         Host.Wait(0.5f);
@@ -31,11 +32,18 @@ public class OnlineMenuTests : OnlineTest
         MainPage main = Host.Find("MenuManager/MainPage").GetComponent<MainPage>();
         Assert.Equal(new[] { false, true, false, false }, Array.ConvertAll(main.RoomItems, r => r.RoomAvailable));
 
-        // A new start fills the remembered account and password.
+        // A new start fills the remembered account and password, and auto login is still on.
         Engine.Shutdown();
+        PlayerSettings.AutoLogin = false;   // as a new process has it until the settings are read
         Start();
         Assert.Equal(account.Name, Host.Find("LoginPage/AccountInput").GetComponent<UIInput>().text);
         Assert.Equal("secret1", Host.Find("LoginPage/PasswordInput").GetComponent<UIInput>().text);
+        Assert.True(PlayerSettings.AutoLogin);
+        Assert.True(Host.Find("LoginPage/AutoLoginCheckBox").GetComponent<UICheckbox>().isChecked);
+
+        // Remembering turned off drops the saved password.
+        Run("check RememberPasswordCheckBox off");
+        Assert.Equal("", PlayerPrefs.GetString("p"));
     }
 
     [Fact]
@@ -74,6 +82,18 @@ public class OnlineMenuTests : OnlineTest
         WaitUntil(() => Label("MainPage/GetFreeGoldButton/ContentLabel") != "");
         Assert.Matches("^(09:5\\d|10:00)$", Label("MainPage/GetFreeGoldButton/ContentLabel"));
         Assert.Equal(2500, account.Gold);
+
+        // A wait that runs out on the page, then a new claim: the button counts down the new wait.
+        lock (Server.Store.Sync) { account.LastAlms = DateTime.UtcNow.AddSeconds(-598); account.Gold = 500; }
+        Engine.Shutdown();
+        LoginToMainPage(account);
+        Run("click MainPage GetBoxButton_Clicked");
+        WaitUntil(() => Host.Find("MainPage/MessageBox/ContentLabel") != null);
+        WaitUntil(() => GetFreeGoldButton().enabled);
+        Run("click MainPage GetBoxButton_Clicked");
+        WaitUntil(() => Host.Find("MainPage/GetBoxPage/GetGoldLabel") != null);
+        WaitUntil(() => Label("MainPage/GetFreeGoldButton/ContentLabel") != "");
+        Assert.Matches("^(09:5\\d|10:00)$", Label("MainPage/GetFreeGoldButton/ContentLabel"));
     }
 
     [Fact]
@@ -132,7 +152,7 @@ public class OnlineMenuTests : OnlineTest
             Assert.Equal("MainPage", Host.CurrentPage());
         }
 
-        Run("click MainPage ExitButton_Clicked");
+        Run("click MainPage " + (online ? "LogoutButton_Clicked" : "ExitButton_Clicked"));
         // Disconnect waits for the network threads: it must not hang when none was started.
         Thread exit = new Thread(() => Run("click ExitPage ConfirmButton_Clicked")) { IsBackground = true };
         exit.Start();
@@ -184,6 +204,11 @@ public class OnlineMenuTests : OnlineTest
     static string Label(string path)
     {
         return Host.Find(path).GetComponent<UILabel>().text;
+    }
+
+    static UIImageButton GetFreeGoldButton()
+    {
+        return Host.Find("MenuManager/MainPage").GetComponent<MainPage>().GetFreeGoldButton;
     }
 
     static string Sprite(string path)
