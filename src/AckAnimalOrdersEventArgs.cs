@@ -16,13 +16,13 @@ public class AckAnimalOrdersEventArgs : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_AckAnimalOrders;
+            return NetMsgType.ID_AckAnimalOrders;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_AckAnimalOrders, AckAnimalOrdersEventArgs.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_AckAnimalOrders, AckAnimalOrdersEventArgs.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -107,7 +107,7 @@ public class GameVersion
 				json = json["Version"];
 				for (int i = 0; i < json.list.Count; i++)
 				{
-					JSONObject item = json.list[i] as JSONObject;
+					JSONObject item = json.list[i];
 					if (item == null)
 						continue;
 				

@@ -257,7 +257,7 @@ public class LoginPage : MenuPage
 			else
 			{
 				CluesLabel.gameObject.SetActiveRecursively(false);
-				Debug.Log(string.Format("Errno:{0}", ((TAckMsgLoginGame)message).Errno));
+				Debug.Log(string.Format("Errno:{0}", message.Errno));
 				NotePanel.gameObject.SetActiveRecursively(true);
 				NoteLabel.text = "您输入的用户名或密码有误";
 				NetworkManager.Instance.Disconnect();

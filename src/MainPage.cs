@@ -232,7 +232,7 @@ public class MainPage : MenuPage
             else
             {
                 GlobalData.Instance.SetCurrentRoom(RoomType.INVALID);
-                Debug.Log(string.Format("Errno:{0}", ((TAckMsgLoginRoom)message).Errno));
+                Debug.Log(string.Format("Errno:{0}", message.Errno));
             }
         }
         else if(message.Command == 24581)
@@ -523,7 +523,7 @@ public class MainPage : MenuPage
     {
         for(int i = 0; i < mFreeGoldUsers.Length; i++)
         {
-            if(mFreeGoldUsers[i].UserId == (uint)GlobalData.Instance.PlayerInfo.UserId)
+            if(mFreeGoldUsers[i].UserId == GlobalData.Instance.PlayerInfo.UserId)
             {
                 return i ;
             }

@@ -1153,7 +1153,7 @@ public class TAckMsgLoginTable : NetMessage
 
         for (int i = 0; i < 15; i++)
         {
-            Rate[i] = (uint)stream.ReadByte();
+            Rate[i] = stream.ReadByte();
         }
 
         for (int i = 0; i < 24; i++)
@@ -1161,8 +1161,8 @@ public class TAckMsgLoginTable : NetMessage
             Colors[i] = (LightColor)stream.ReadByte();
         }
 
-        AnimalPosition = (uint)stream.ReadByte();
-        LightPosition = (uint)stream.ReadByte();
+        AnimalPosition = stream.ReadByte();
+        LightPosition = stream.ReadByte();
     }
 }
 

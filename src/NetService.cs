@@ -453,7 +453,7 @@ public class NetService : MonoBehaviour
                     }
                     else  // 失败
                     {
-                        if (!sFindPasswordErrorInfoMap.TryGetValue((int)status, out errorMessage))
+                        if (!sFindPasswordErrorInfoMap.TryGetValue(status, out errorMessage))
                         {
                             errorMessage = "系统错误!";
                         }
@@ -569,7 +569,7 @@ public class NetService : MonoBehaviour
                     }
                     else
                     {
-                        if (!sGetUserInfoErrorInfoMap.TryGetValue((int)status, out errorMessage))
+                        if (!sGetUserInfoErrorInfoMap.TryGetValue(status, out errorMessage))
                         {
                             errorMessage = "网络错误!";
                         }
@@ -951,7 +951,7 @@ public class NetService : MonoBehaviour
             JSONObject statusObject = result["status"];
             if (statusObject != null)
             {
-                if (!int.TryParse((string)statusObject.str, out status))
+                if (!int.TryParse(statusObject.str, out status))
                 {
                     status = -1;
                 }
@@ -970,7 +970,7 @@ public class NetService : MonoBehaviour
         JSONObject fieldData = data[fieldName];
         if (fieldData != null)
         {
-            if (!int.TryParse((string)fieldData.str, out value))
+            if (!int.TryParse(fieldData.str, out value))
             {
                 value = defaultValue;
             }
@@ -987,7 +987,7 @@ public class NetService : MonoBehaviour
         JSONObject fieldData = data[fieldName];
         if (fieldData != null)
         {
-            if (!uint.TryParse((string)fieldData.str, out value))
+            if (!uint.TryParse(fieldData.str, out value))
             {
                 value = defaultValue;
             }

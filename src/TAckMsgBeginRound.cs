@@ -16,13 +16,13 @@ public class TAckMsgBeginRound : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TAckMsgBeginRound;
+            return NetMsgType.ID_TAckMsgBeginRound;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgBeginRound, TAckMsgBeginRound.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TAckMsgBeginRound, TAckMsgBeginRound.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -9,7 +9,7 @@ public class TAckMsgChangeAvatar : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TAckMsgChangeAvatar;
+            return NetMsgType.ID_TAckMsgChangeAvatar;
         }
     }
 
@@ -17,7 +17,7 @@ public class TAckMsgChangeAvatar : NetMessage
     {
         // Registration must happen before any reply with this command arrives, or the factory
         // cannot build it.
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgChangeAvatar, TAckMsgChangeAvatar.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TAckMsgChangeAvatar, TAckMsgChangeAvatar.NewMessage);
     }
 
     private static NetMessage NewMessage()

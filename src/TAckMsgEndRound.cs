@@ -28,7 +28,7 @@ public class TAckMsgEndRound : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TAckMsgEndRound;
+            return NetMsgType.ID_TAckMsgEndRound;
         }
     }
 
@@ -60,7 +60,7 @@ public class TAckMsgEndRound : NetMessage
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgEndRound, TAckMsgEndRound.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TAckMsgEndRound, TAckMsgEndRound.NewMessage);
     }
 
     private static NetMessage NewMessage()
@@ -137,7 +137,7 @@ public class TAckMsgEndRound : NetMessage
 
         // The stored count is capped at the array length. For example, 10 users announced with 8
         // slots gives 8.
-        BetUserCount = (ushort)System.Math.Min((int)betUserCount, Users.Length);
+        BetUserCount = (ushort)System.Math.Min(betUserCount, Users.Length);
     }
 
     /// <summary>

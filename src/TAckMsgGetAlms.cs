@@ -9,13 +9,13 @@ public class TAckMsgGetAlms : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TAckMsgGetAlms;
+            return NetMsgType.ID_TAckMsgGetAlms;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgGetAlms, TAckMsgGetAlms.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TAckMsgGetAlms, TAckMsgGetAlms.NewMessage);
     }
 
     private static NetMessage NewMessage()

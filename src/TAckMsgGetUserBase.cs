@@ -16,13 +16,13 @@ public class TAckMsgGetUserBase : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TAckMsgGetUserBase;
+            return NetMsgType.ID_TAckMsgGetUserBase;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgGetUserBase, TAckMsgGetUserBase.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TAckMsgGetUserBase, TAckMsgGetUserBase.NewMessage);
     }
 
     private static NetMessage NewMessage()

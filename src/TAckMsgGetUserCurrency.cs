@@ -11,13 +11,13 @@ public class TAckMsgGetUserCurrency : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TAckMsgGetUserCurrency;
+            return NetMsgType.ID_TAckMsgGetUserCurrency;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgGetUserCurrency, TAckMsgGetUserCurrency.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TAckMsgGetUserCurrency, TAckMsgGetUserCurrency.NewMessage);
     }
 
     private static NetMessage NewMessage()

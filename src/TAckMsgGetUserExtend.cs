@@ -15,13 +15,13 @@ public class TAckMsgGetUserExtend : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TAckMsgGetUserExtend;
+            return NetMsgType.ID_TAckMsgGetUserExtend;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgGetUserExtend, TAckMsgGetUserExtend.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TAckMsgGetUserExtend, TAckMsgGetUserExtend.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -26,13 +26,13 @@ public class TAckMsgGetUserInfo : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TAckMsgGetUserInfo;
+            return NetMsgType.ID_TAckMsgGetUserInfo;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgGetUserInfo, TAckMsgGetUserInfo.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TAckMsgGetUserInfo, TAckMsgGetUserInfo.NewMessage);
     }
 
     private static NetMessage NewMessage()

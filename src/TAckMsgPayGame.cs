@@ -14,7 +14,7 @@ public class TAckMsgPayGame : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TAckMsgPayGame;
+            return NetMsgType.ID_TAckMsgPayGame;
         }
     }
 
@@ -37,7 +37,7 @@ public class TAckMsgPayGame : NetMessage
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TAckMsgPayGame, TAckMsgPayGame.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TAckMsgPayGame, TAckMsgPayGame.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -10,13 +10,13 @@ public class TNtyMsgChatMotion : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TNtyMsgChatMotion;
+            return NetMsgType.ID_TNtyMsgChatMotion;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TNtyMsgChatMotion, TNtyMsgChatMotion.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TNtyMsgChatMotion, TNtyMsgChatMotion.NewMessage);
     }
 
     private static NetMessage NewMessage()

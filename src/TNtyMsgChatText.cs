@@ -10,13 +10,13 @@ public class TNtyMsgChatText : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TNtyMsgChatText;
+            return NetMsgType.ID_TNtyMsgChatText;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TNtyMsgChatText, TNtyMsgChatText.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TNtyMsgChatText, TNtyMsgChatText.NewMessage);
     }
 
     private static NetMessage NewMessage()

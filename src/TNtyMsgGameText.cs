@@ -9,13 +9,13 @@ public class TNtyMsgGameText : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TNtyMsgGameText;
+            return NetMsgType.ID_TNtyMsgGameText;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TNtyMsgGameText, TNtyMsgGameText.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TNtyMsgGameText, TNtyMsgGameText.NewMessage);
     }
 
     private static NetMessage NewMessage()

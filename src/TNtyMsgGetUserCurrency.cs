@@ -18,13 +18,13 @@ public class TNtyMsgGetUserCurrency : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TNtyMsgGetUserCurrency;
+            return NetMsgType.ID_TNtyMsgGetUserCurrency;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TNtyMsgGetUserCurrency, TNtyMsgGetUserCurrency.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TNtyMsgGetUserCurrency, TNtyMsgGetUserCurrency.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -11,7 +11,7 @@ public class TNtyMsgLogoutTable : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TNtyMsgLogoutTable;
+            return NetMsgType.ID_TNtyMsgLogoutTable;
         }
     }
 
@@ -19,7 +19,7 @@ public class TNtyMsgLogoutTable : NetMessage
     {
         // Registering the same command twice fails and is logged by the factory, so call this once
         // per factory instance.
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TNtyMsgLogoutTable, TNtyMsgLogoutTable.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TNtyMsgLogoutTable, TNtyMsgLogoutTable.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -18,13 +18,13 @@ public class TNtyMsgPayGame : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TNtyMsgPayGame;
+            return NetMsgType.ID_TNtyMsgPayGame;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TNtyMsgPayGame, TNtyMsgPayGame.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TNtyMsgPayGame, TNtyMsgPayGame.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -12,14 +12,14 @@ public class TReqMsgChangeAvatar : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TReqMsgChangeAvatar;
+            return NetMsgType.ID_TReqMsgChangeAvatar;
         }
     }
 
     public static void Register()
     {
         // Registration makes the factory able to build this type from its command id.
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgChangeAvatar, TReqMsgChangeAvatar.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TReqMsgChangeAvatar, TReqMsgChangeAvatar.NewMessage);
     }
 
     private static NetMessage NewMessage()

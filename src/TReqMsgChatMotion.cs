@@ -11,7 +11,7 @@ public class TReqMsgChatMotion : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TReqMsgChatMotion;
+            return NetMsgType.ID_TReqMsgChatMotion;
         }
     }
 

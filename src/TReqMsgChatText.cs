@@ -12,13 +12,13 @@ public class TReqMsgChatText : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TReqMsgChatText;
+            return NetMsgType.ID_TReqMsgChatText;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgChatText, TReqMsgChatText.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TReqMsgChatText, TReqMsgChatText.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -11,14 +11,14 @@ public class TReqMsgGetAlms : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TReqMsgGetAlms;
+            return NetMsgType.ID_TReqMsgGetAlms;
         }
     }
 
     public static void Register()
     {
         // Maps the command to a creator so incoming frames with this id can be instantiated.
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgGetAlms, TReqMsgGetAlms.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TReqMsgGetAlms, TReqMsgGetAlms.NewMessage);
     }
 
     private static NetMessage NewMessage()

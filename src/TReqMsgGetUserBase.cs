@@ -11,13 +11,13 @@ public class TReqMsgGetUserBase : TReqMsgGetUserInfoBase
     {
         get
         {
-            return (ushort)NetMsgType.ID_TReqMsgGetUserBase;
+            return NetMsgType.ID_TReqMsgGetUserBase;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgGetUserBase, TReqMsgGetUserBase.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TReqMsgGetUserBase, TReqMsgGetUserBase.NewMessage);
     }
 
     private static NetMessage NewMessage()

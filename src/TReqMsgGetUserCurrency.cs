@@ -10,13 +10,13 @@ public class TReqMsgGetUserCurrency : TReqMsgGetUserInfoBase
     {
         get
         {
-            return (ushort)NetMsgType.ID_TReqMsgGetUserCurrency;
+            return NetMsgType.ID_TReqMsgGetUserCurrency;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgGetUserCurrency, TReqMsgGetUserCurrency.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TReqMsgGetUserCurrency, TReqMsgGetUserCurrency.NewMessage);
     }
 
     private static NetMessage NewMessage()

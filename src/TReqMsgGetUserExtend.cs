@@ -10,13 +10,13 @@ public class TReqMsgGetUserExtend : TReqMsgGetUserInfoBase
     {
         get
         {
-            return (ushort)NetMsgType.ID_TReqMsgGetUserExtend;
+            return NetMsgType.ID_TReqMsgGetUserExtend;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgGetUserExtend, TReqMsgGetUserExtend.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TReqMsgGetUserExtend, TReqMsgGetUserExtend.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -10,13 +10,13 @@ public class TReqMsgGetUserInfo : TReqMsgGetUserInfoBase
     {
         get
         {
-            return (ushort)NetMsgType.ID_TReqMsgGetUserInfo;
+            return NetMsgType.ID_TReqMsgGetUserInfo;
         }
     }
 
     public static void Register()
     {
-        NetMessageFactory.Instance.RegisterMessageType((ushort)NetMsgType.ID_TReqMsgGetUserInfo, TReqMsgGetUserInfo.NewMessage);
+        NetMessageFactory.Instance.RegisterMessageType(NetMsgType.ID_TReqMsgGetUserInfo, TReqMsgGetUserInfo.NewMessage);
     }
 
     private static NetMessage NewMessage()

@@ -10,7 +10,7 @@ public class TReqMsgKeepAlive : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.NETMSG_KEEPALIVE;
+            return NetMsgType.NETMSG_KEEPALIVE;
         }
     }
 }

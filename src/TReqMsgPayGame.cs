@@ -12,7 +12,7 @@ public class TReqMsgPayGame : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TReqMsgPayGame;
+            return NetMsgType.ID_TReqMsgPayGame;
         }
     }
 

@@ -11,7 +11,7 @@ public class TReqMsgPayGameEx : NetMessage
     {
         get
         {
-            return (ushort)NetMsgType.ID_TReqMsgPayGameEx;
+            return NetMsgType.ID_TReqMsgPayGameEx;
         }
     }
 

@@ -163,12 +163,12 @@ public class TablePage : MenuPage {
                     
                     // Stored data feeds quick join and clicks, so it must match the titles just
                     // set.
-                    item.SetTableInfo((TAckMsgGetTableList)message, tableIndex);
+                    item.SetTableInfo(tableInfoMessage, tableIndex);
                 }
             }
             else
             {
-                Debug.Log(string.Format("Errno:{0}", (message as TAckMsgGetTableList).Errno));
+                Debug.Log(string.Format("Errno:{0}", message.Errno));
             }
         }
         else if (message.Command == NetMsgType.ID_TAckMsgLoginTable)
