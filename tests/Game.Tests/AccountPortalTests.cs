@@ -1,4 +1,4 @@
-// The account jobs (DESIGN.md jobs 4-7) through the client's own pages against the portal and
+// The account jobs through the client's own pages against the portal and
 // game server stand-ins: registration, find password by SMS, change password, bind phone.
 // SMS codes are read from the portal's log line, as a user reads them from the server's output.
 using System;

@@ -1,4 +1,4 @@
-// The offline game (DESIGN.md job 2) through the whole scene, driven the way a user drives it:
+// The offline game through the whole scene, driven the way a user drives it:
 // the host's typed commands from the start of the player.
 using System;
 using System.IO;

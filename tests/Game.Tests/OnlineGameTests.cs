@@ -1,4 +1,4 @@
-// The online game (DESIGN.md job 15) through the client's own pages against the server stand-in:
+// The online game through the client's own pages against the server stand-in:
 // a round with a bet, result and gold; the table page; another player's bet and chat motion.
 // The engine runs one player per process, so the other player is a plain TCP client (Peer).
 using System;

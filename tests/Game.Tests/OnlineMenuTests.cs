@@ -1,4 +1,4 @@
-// The online menu jobs (DESIGN.md jobs 3, 8, 12, 16) through the client's own pages against the
+// The online menu jobs through the client's own pages against the
 // server stand-in: login, free gold, change avatar, exit.
 using System;
 using System.IO;

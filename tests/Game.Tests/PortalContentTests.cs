@@ -1,4 +1,4 @@
-// The portal content jobs (DESIGN.md jobs 1, 9, 10, 11, 13, 14, 17) through the client's own pages
+// The portal content jobs through the client's own pages
 // against the portal stand-in: announcements, messages, ranking, help and feedback, version note,
 // hotline, sound settings, web views.
 using System;

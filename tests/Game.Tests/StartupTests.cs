@@ -1,4 +1,4 @@
-// Part of the Unity-player stand-in's tests: the start-up job (DESIGN.md job 1) through the host,
+// Part of the Unity-player stand-in's tests: the start-up job through the host,
 // with no server running (the portal requests just fail).
 using Player;
 using Xunit;
