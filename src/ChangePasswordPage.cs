@@ -19,7 +19,7 @@ public class ChangePasswordPage : MenuPage {
 	/// Runs every frame from Update, so the masking always follows the checkbox even if another
 	/// handler changes isPassword.
 	/// </summary>
-	private void checkbuttonischeck() {
+	private void ApplyPasswordMasking() {
 		if(check.isChecked) {
 			OldPwdInput.isPassword=false;
 			PasswordInput.isPassword=false;
@@ -87,7 +87,7 @@ public class ChangePasswordPage : MenuPage {
 	}
 	
 	void Update() {
-		checkbuttonischeck();
+		ApplyPasswordMasking();
 	}
 	
 	public override void Enter() {

@@ -111,8 +111,8 @@ public class GameVersion
 					if (item == null)
 						continue;
 				
-					JSONObject tmp = item["platform"];
-					if (tmp != null && (string.Compare(tmp.str, platform) == 0))
+					JSONObject platformItem = item["platform"];
+					if (platformItem != null && (string.Compare(platformItem.str, platform) == 0))
 					{
 						// Parse object
 						string ver = item["version"].str;// 匹配版本号
@@ -120,21 +120,21 @@ public class GameVersion
 						// Parse URL
 						string url = item["url"].str;
 						// Parse Description
-						JSONObject item2 = null;
+						JSONObject descriptionItem = null;
 						string description = string.Empty;
-						item2 = item["description"];
+						descriptionItem = item["description"];
 						//很多服务器不支持传输如下字符 ！~*'()
-						if (item2 != null)
+						if (descriptionItem != null)
 						{
 							//Unescape
-							description = WWW.UnEscapeURL(item2.str);
+							description = WWW.UnEscapeURL(descriptionItem.str);
 						}
 						// Parse Upgrade Force
-						JSONObject b = item["force"];
+						JSONObject forceItem = item["force"];
 						bool force = false;
-						if (b != null)
+						if (forceItem != null)
 						{
-							force = b.b;
+							force = forceItem.b;
 						}
 						version = new GameVersion(major, minor, build, description, url, force);
 						break;

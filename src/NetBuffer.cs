@@ -32,22 +32,22 @@ public class NetBuffer
     /// <param name="handler"></param>
     public void AppendData(byte[] data, int size, MessageHandler handler) 
     {
-        int ds = 0;
+        int consumed = 0;
         if (mCacheSize > 0) 
         {
             mStream.RewindBuffer(mCache, 0, mCacheSize);
-            int ss = 4;
+            int messageSize = 4;
             //Get message size
             if (mCacheSize >= 4)
             {
-                ss = (int)mStream.ReadUInt32();
+                messageSize = (int)mStream.ReadUInt32();
             }
             else if (mCacheSize + size >= 4)
             {
                 //Realy this is rare
                 Buffer.BlockCopy(mCache, 0, mSizeBuffer, 0, mCacheSize);
                 Buffer.BlockCopy(data, 0, mSizeBuffer, mCacheSize, 4 - mCacheSize);
-                ss = BitConverter.ToInt32(mSizeBuffer, 0);
+                messageSize = BitConverter.ToInt32(mSizeBuffer, 0);
             }
             else
             {
@@ -56,22 +56,22 @@ public class NetBuffer
                 return;
             }
 
-            if (ss < NetMessage.MIN_MESSAGE_SIZE || ss > mCache.Length)
+            if (messageSize < NetMessage.MIN_MESSAGE_SIZE || messageSize > mCache.Length)
             {
                 throw new Exception("Incorrect data received from network!");
             }
 
             //Copy message data bytes
-            int length = ss - mCacheSize;
+            int length = messageSize - mCacheSize;
             if (length > size)
             {
                 length = size;
             }
             Buffer.BlockCopy(data, 0, mCache, mCacheSize, length);
-            ds = length;
+            consumed = length;
             mCacheSize += length;
             //Real read message
-            if (mCacheSize >= ss)
+            if (mCacheSize >= messageSize)
             {
                 mStream.RewindBuffer(mCache, 0, mCacheSize);
                 NetMessage message = ReadMessage();
@@ -83,10 +83,10 @@ public class NetBuffer
             }
         }
 
-        if (ds < size)
+        if (consumed < size)
         {
-            Buffer.BlockCopy(data, ds, mCache, mCacheSize, size - ds);
-            mStream.RewindBuffer(mCache, 0, mCacheSize + size - ds);
+            Buffer.BlockCopy(data, consumed, mCache, mCacheSize, size - consumed);
+            mStream.RewindBuffer(mCache, 0, mCacheSize + size - consumed);
             while (true) 
             {
                 int position = mStream.Position;
@@ -126,7 +126,7 @@ public class NetBuffer
 
         if (mStream.LeftDataSize >= NetMessage.MIN_MESSAGE_SIZE) 
         {
-            int ops = mStream.Position;
+            int start = mStream.Position;
             int size = (int)mStream.ReadUInt32();
             if (size < NetMessage.MIN_MESSAGE_SIZE || size > mStream.Buffer.Length)
             {
@@ -141,22 +141,22 @@ public class NetBuffer
                 }
                 ushort type = mStream.ReadUInt16();
                 ushort command = mStream.ReadUInt16();
-                mStream.Position = ops;
+                mStream.Position = start;
                 message = NetMessageFactory.Instance.CreateMessage(command);
                 if (message != null)
                 {
                     message.Load(mStream);
-                    mStream.Position = ops + size;
+                    mStream.Position = start + size;
                 }
                 else
                 {
-                    mStream.Position = ops + size;
+                    mStream.Position = start + size;
                     Debug.Log(string.Format("Unknown Command:{0}", command));
                 }
             }
             else 
             {
-                mStream.Position = ops;
+                mStream.Position = start;
             }
         }
 

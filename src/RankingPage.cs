@@ -154,17 +154,17 @@ public class RankingPage : MenuPage
 
         //获取排行榜信息
         JSONObject objTarget = new JSONObject( rawData );
-        var PhbCurrent = objTarget[currentPageKey];
+        var rankingList = objTarget[currentPageKey];
 
-        if (PhbCurrent !=null && PhbCurrent.type == JSONObject.Type.ARRAY)
+        if (rankingList !=null && rankingList.type == JSONObject.Type.ARRAY)
         {
             int index = 1;
-            foreach (JSONObject play in PhbCurrent.list)
+            foreach (JSONObject entry in rankingList.list)
             {
                 RankingItem item = AppendNewItem();
                 item.unregisterEvent(); // a pooled item may still hold the handler of an earlier list
                 item.registerEvent(onOpenPlayerInfoPanel);
-                item.SetRankingInfo(typeText, index, play["uid"].str, WWW.UnEscapeURL( play["nick"].str ), play[currentPageKey].str);
+                item.SetRankingInfo(typeText, index, entry["uid"].str, WWW.UnEscapeURL( entry["nick"].str ), entry[currentPageKey].str);
                 index++;
             }
         }

@@ -17,12 +17,12 @@ public class ResolutionAdapter : MonoBehaviour {
 
         if (UI_Root != null)
         {
-            float WHScaleRate = (float)WindowWidth / (float)BackgroundWidth;
-            float HWScaleRate = (float)WindowHight / (float)BackgroundHeight;
+            float widthScale = (float)WindowWidth / (float)BackgroundWidth;
+            float heightScale = (float)WindowHight / (float)BackgroundHeight;
 
             // Only when the screen is relatively taller than the design is the manual height
             // raised; e.g. 960x720 gives 960*720/960 = 720, keeping full width visible.
-            if (WHScaleRate < HWScaleRate)
+            if (widthScale < heightScale)
             {
                 // Integer arithmetic; the result is truncated before assignment.
                 UI_Root.manualHeight = BackgroundWidth * WindowHight / WindowWidth;

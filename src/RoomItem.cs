@@ -65,11 +65,11 @@ public class RoomItem : MonoBehaviour
         // A MaxGold of zero means no upper limit, so the label reads "N以上".
         if (info.MaxGold == 0)
         {
-            RoomLimitLabel.text = string.Format("{0}以上",FormatNumberInK(info.MinGold));
+            RoomLimitLabel.text = string.Format("{0}以上",FormatNumberInTenThousands(info.MinGold));
         }
         else
         {
-            RoomLimitLabel.text = string.Format("{0}-{1}", FormatNumberInK(info.MinGold), FormatNumberInK(info.MaxGold));
+            RoomLimitLabel.text = string.Format("{0}-{1}", FormatNumberInTenThousands(info.MinGold), FormatNumberInTenThousands(info.MaxGold));
         }
         PlayerCountLabel.text = string.Format("在线人数:{0}", info.PlayerCount);
     }
@@ -78,7 +78,7 @@ public class RoomItem : MonoBehaviour
     /// Numbers strictly above 10000 are shown in units of 万 with integer division, e.g. 25000 gives
     /// "2万"; exactly 10000 stays "10000".
     /// </summary>
-    public string FormatNumberInK(uint number)
+    public string FormatNumberInTenThousands(uint number)
     {
         if (number > 10000)
         {

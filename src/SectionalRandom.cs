@@ -13,25 +13,25 @@ public class SectionalRandom
     /// <summary>
     /// 生成带权重的随机数。
     /// </summary>
-    /// <param name="controller">权重值。</param>
+    /// <param name="weights">权重值。</param>
     /// <returns>返回数组中的序号。</returns>
-    public int Next(float[] controller)
+    public int Next(float[] weights)
     {
         // 这个操作在浮点数精度下可能不等于1.
         float value = (float)mRandom.NextDouble();
 
         int index = 0;
-        float temp = 0;
-        for (int i = 0; i < controller.Length; ++i)
+        float cumulativeWeight = 0;
+        for (int i = 0; i < weights.Length; ++i)
         {
-            // Each weight takes the half-open range [temp, temp + w). For example, weights {0.2,
-            // 0.5, 0.3} map 0.65 to index 1.
-            if (value >= temp && value < temp + controller[i])
+            // Each weight takes the half-open range [cumulativeWeight, cumulativeWeight + w). For
+            // example, weights {0.2, 0.5, 0.3} map 0.65 to index 1.
+            if (value >= cumulativeWeight && value < cumulativeWeight + weights[i])
             {
                 index = i;
                 break;
             }
-            temp += controller[i];
+            cumulativeWeight += weights[i];
         }
         
         return index;

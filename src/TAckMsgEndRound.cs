@@ -164,27 +164,27 @@ public class TAckMsgEndRound : NetMessage
     /// Copies values into this instance's existing arrays and UserResult objects, so no references
     /// to the source are kept.
     /// </summary>
-    public void CopyFrom(TAckMsgEndRound target)
+    public void CopyFrom(TAckMsgEndRound source)
     {
-        Timeout = target.Timeout;
-        Bonus = target.Bonus;
-        Mode = target.Mode;
-        Zhx = target.Zhx;
-        BetUserCount = target.BetUserCount;
+        Timeout = source.Timeout;
+        Bonus = source.Bonus;
+        Mode = source.Mode;
+        Zhx = source.Zhx;
+        BetUserCount = source.BetUserCount;
 
         for (int i = 0; i < 8; i++)
         {
-            Animal[i] = target.Animal[i];
-            Colors[i] = target.Colors[i];
-            LightPosition[i] = target.LightPosition[i];
-            AnimalPosition[i] = target.AnimalPosition[i];
+            Animal[i] = source.Animal[i];
+            Colors[i] = source.Colors[i];
+            LightPosition[i] = source.LightPosition[i];
+            AnimalPosition[i] = source.AnimalPosition[i];
         }
 
         for (int i = 0; i < 8; i++)
         {
-            Users[i].UserId = target.Users[i].UserId;
-            Users[i].PayGold = target.Users[i].PayGold;
-            Users[i].WinGold = target.Users[i].WinGold;
+            Users[i].UserId = source.Users[i].UserId;
+            Users[i].PayGold = source.Users[i].PayGold;
+            Users[i].WinGold = source.Users[i].WinGold;
         }
     }
 }

@@ -21,11 +21,11 @@ public class WebViewManager
     /// <summary>
     /// Always opens in portrait; the enum is passed as its integer value, 1.
     /// </summary>
-    public void OpenRewardView(string rewardUrl,string myOrdersUrl,string myOrdersPrefix,int uid,string uname)
+    public void OpenRewardView(string rewardUrl,string myOrdersUrl,string myOrdersPrefix,int uid,string gameObjectName)
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        jo.Call("openRewardView", new object[] { (int)Orientation.ORIENTATION_PORTRAIT, rewardUrl, myOrdersUrl, myOrdersPrefix, uid, uname});
+        jo.Call("openRewardView", new object[] { (int)Orientation.ORIENTATION_PORTRAIT, rewardUrl, myOrdersUrl, myOrdersPrefix, uid, gameObjectName});
     }
 
     /// <summary>
