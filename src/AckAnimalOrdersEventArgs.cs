@@ -9,8 +9,8 @@ public class AckAnimalOrdersEventArgs : NetMessage
     /// </summary>
     public int LightPointer;
     public int AnimalPointer;
-    public AnimalType[] Animals = new AnimalType[24];
-    public LightColor[] Colors = new LightColor[24];
+    public AnimalType[] Animals = new AnimalType[GameConstants.TOTAL_ANIMAL_COUNT];
+    public LightColor[] Colors = new LightColor[GameConstants.TOTAL_ANIMAL_COUNT];
 
     public override ushort Command
     {
@@ -37,7 +37,7 @@ public class AckAnimalOrdersEventArgs : NetMessage
     {
         LightPointer = 0;
         AnimalPointer = 0;
-        for (int i = 0; i < 24; i++)
+        for (int i = 0; i < GameConstants.TOTAL_ANIMAL_COUNT; i++)
         {
             Animals[i] = AnimalType.INVALID;
             Colors[i] = LightColor.INVALID;

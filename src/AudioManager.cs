@@ -136,7 +136,7 @@ public class AudioManager : MonoBehaviour
     {
         // This assumes four animals per colour and enum values starting at 1, so colour 2 with
         // animal 3 gives (2-1)*4+3-1 = 6. Out-of-range indexes play nothing.
-        int index = ((int)color - 1) * 4 + (int)animal - 1;
+        int index = ((int)color - 1) * (int)AnimalType.ANIMAL_COUNT + (int)animal - 1;
         if (index >= 0 && index < ColorAnimalVoices.Length)
         {
             SfxSource.PlayOneShot(ColorAnimalVoices[index]);

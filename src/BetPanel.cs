@@ -59,11 +59,11 @@ public class BetPanel : MonoBehaviour
         int index = 0;
         // Slots 1 to 12 form a 3x4 grid. Each column draws its random rate from its own
         // RATIO_RANGE entry.
-        for (int row = 0; row < 3; ++row)
+        for (int row = 0; row < GameConstants.COLOR_COUNT; ++row)
         {
-            for (int col = 0; col < 4; ++col)
+            for (int col = 0; col < (int)AnimalType.ANIMAL_COUNT; ++col)
             {
-                index = row * 4 + col;
+                index = row * (int)AnimalType.ANIMAL_COUNT + col;
                 slot = FindSlot(index + 1);
                 if (slot != null)
                 {
@@ -98,7 +98,7 @@ public class BetPanel : MonoBehaviour
     {
         // A zero room rate would make this a divide by zero.
         uint rate = GlobalData.Instance.Room.Rate;
-        for (int i = 0; i < 15; ++i)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; ++i)
         {
             BetSlot slot = FindSlot(i + 1);
             if (slot != null)
@@ -113,7 +113,7 @@ public class BetPanel : MonoBehaviour
     public void UpdateBetInfo(TNtyMsgPayGame args)
     {
         uint rate = GlobalData.Instance.Room.Rate;
-        for (int i = 0; i < 15; ++i)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; ++i)
         {
             BetSlot slot = FindSlot(i + 1);
             if (slot != null)
@@ -127,7 +127,7 @@ public class BetPanel : MonoBehaviour
 
     public void BeginRound(TAckMsgBeginRound args)
     {
-        for (int i = 0; i < 15; ++i)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; ++i)
         {
             BetSlot slot = FindSlot(i + 1);
             if (slot != null)
@@ -141,7 +141,7 @@ public class BetPanel : MonoBehaviour
 
     public void ClearBetInfo()
     {
-        for (int i = 0; i < 15; ++i)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; ++i)
         {
             BetSlot slot = FindSlot(i + 1);
             if (slot != null)

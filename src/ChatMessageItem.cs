@@ -14,7 +14,7 @@ public class ChatMessageItem : MonoBehaviour
     {
         gameObject.SetActiveRecursively(true);
         MessageLabel.text = text;
-        mCountdown.Restart(3.0f, HideMessage);
+        mCountdown.Restart(GameConstants.MESSAGE_DISPLAY_TIME, HideMessage);
     }
 
     public void HideMessage()

@@ -45,8 +45,8 @@ public class GameNotification : MonoBehaviour
 
     void Awake()
     {
-        mMessageQueue = new MessageInfo[10];	//max queue size is 10
-        for (int i = 0; i < 10; ++i)
+        mMessageQueue = new MessageInfo[GameConstants.GAME_MESSAGE_QUEUE_SIZE];	//max queue size is 10
+        for (int i = 0; i < GameConstants.GAME_MESSAGE_QUEUE_SIZE; ++i)
         {
             mMessageQueue[i] = new MessageInfo();
         }
@@ -122,7 +122,7 @@ public class GameNotification : MonoBehaviour
         }
         
         mMessageQueue[mCurrentSize].Text = content;
-        mMessageQueue[mCurrentSize].Life = 5 * 60; //5 mins
+        mMessageQueue[mCurrentSize].Life = GameConstants.GAME_MESSAGE_LIFE_TIME; //5 mins
         ++mCurrentSize;
         
         // Only the first notice starts the cycle. Later ones wait for the 60 second rotation.
@@ -130,7 +130,7 @@ public class GameNotification : MonoBehaviour
         {
             mCurrentDisplay = 0;
             Label.gameObject.SetActiveRecursively(true);
-            mCountdown.Restart(60, ChangeNotification);
+            mCountdown.Restart(GameConstants.GAME_MESSAGE_REFRESH_TIME, ChangeNotification);
             Label.text = mMessageQueue[mCurrentDisplay].Text;
             mCurrentPosition = 0.0f;
             mVector3Cache = Label.transform.localPosition;
@@ -155,7 +155,7 @@ public class GameNotification : MonoBehaviour
             mCurrentPosition = 0.0f; 
         }
 
-        mCountdown.Restart(60, ChangeNotification);
+        mCountdown.Restart(GameConstants.GAME_MESSAGE_REFRESH_TIME, ChangeNotification);
     }
 
     void RemoveOldestMessage()

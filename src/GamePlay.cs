@@ -104,7 +104,7 @@ public class GamePlay : MonoBehaviour
 			mServer.Update();
 			if (mCountdown.Enabled)
 			{
-				float ct = mCountdown.TimeLeft;
+				float previousTimeLeft = mCountdown.TimeLeft;
 				
 				mCountdown.Update(Time.deltaTime);
 
@@ -116,14 +116,14 @@ public class GamePlay : MonoBehaviour
 				HUD.Instance.Timer.SetTime(Mathf.CeilToInt(mCountdown.TimeLeft));
 				
 				// Play ticks
-				if (ct > 3.0f && mCountdown.TimeLeft <= 3.0f)
+				if (previousTimeLeft > 3.0f && mCountdown.TimeLeft <= 3.0f)
 					AudioManager.Instance.PlaySound(CountdownSfx[UnityEngine.Random.Range(0, CountdownSfx.Length)]);
 				
 				// 15.0f before the round ends, Notify user to bet;
-				if (ct > GameConstants.NOTIFY_BET_TIME && mCountdown.TimeLeft <= GameConstants.NOTIFY_BET_TIME)
+				if (previousTimeLeft > GameConstants.NOTIFY_BET_TIME && mCountdown.TimeLeft <= GameConstants.NOTIFY_BET_TIME)
 					HUD.Instance.NotifyBet();
 					
-				if (ct > GameConstants.NOTIFY_BEGIN_TIME && mCountdown.TimeLeft <= GameConstants.NOTIFY_BEGIN_TIME)
+				if (previousTimeLeft > GameConstants.NOTIFY_BEGIN_TIME && mCountdown.TimeLeft <= GameConstants.NOTIFY_BEGIN_TIME)
 					HUD.Instance.NotifyEndRound();
 			}
 			else
@@ -169,7 +169,7 @@ public class GamePlay : MonoBehaviour
 		
 		// Offline mode always uses rate 1 and use default gold
 		mRoomRate = 1;
-		mPlayerInfo.SetGold(10000);
+		mPlayerInfo.SetGold(GameConstants.OFFLINE_MODE_INITIAL_GOLD);
 		GlobalData.Instance.Room.Type = RoomType.TRAINEE;
 		GlobalData.Instance.SetCurrentRoom(GlobalData.Instance.Room.Type);
 
@@ -279,7 +279,7 @@ public class GamePlay : MonoBehaviour
 	{
 		// Colour and animal values are 1-based. Each colour owns a run of four animal entries, so
 		// colour 2, animal 3 maps to index (1*4)+2 = 6.
-		return mRates[((int)color - 1) * 4 + ((int)animal - 1)];
+		return mRates[((int)color - 1) * (int)AnimalType.ANIMAL_COUNT + ((int)animal - 1)];
 	}
 	
 	public int GetRate(ExtendMode zhx)

@@ -16,8 +16,8 @@ public class LocalServer : IServer
     /// Slots 0 to 11 are colour-times-four-plus-animal bets; 12 to 14 are the banker, tie and
     /// player bets indexed by ExtendMode plus 11.
     /// </summary>
-    private Slot[] mSlots = new Slot[15];
-    private Animals[] mAnimals = new Animals[24];
+    private Slot[] mSlots = new Slot[GameConstants.SLOT_COUNT];
+    private Animals[] mAnimals = new Animals[GameConstants.TOTAL_ANIMAL_COUNT];
     private GroupInfo[] mOrderGroups = new GroupInfo[4];
     private SectionalRandom mRandom = new SectionalRandom();
     private uint mMoney;
@@ -28,7 +28,7 @@ public class LocalServer : IServer
     private TAckMsgBeginRound mAckBeginRoundEventArgs = new TAckMsgBeginRound();
     private TAckMsgEndRound mNtyEndRoundEventArgs = new TAckMsgEndRound();
     private AckAnimalOrdersEventArgs mAckAnimalOrdersEventArgs = new AckAnimalOrdersEventArgs();
-    private Countdown mPlayCountdown = new Countdown(30.0f);
+    private Countdown mPlayCountdown = new Countdown(GameConstants.ROUND_PLAY_TIME);
     private Countdown mWaitCountdown = new Countdown(30.0f);
 
 
@@ -116,21 +116,21 @@ public class LocalServer : IServer
     /// </summary>
     public void PayGame(uint[] slots)
     {
-        if (mState == State.PLAY_ROUND && slots.Length == 15)
+        if (mState == State.PLAY_ROUND && slots.Length == GameConstants.SLOT_COUNT)
         {
             uint totalCost = 0;
-            uint newTotal = 0;
+            uint oldTotal = 0;
             for (int i = 0; i < slots.Length; ++i)
             {
                 totalCost += slots[i];
-                newTotal += mSlots[i].TotalScore;
+                oldTotal += mSlots[i].TotalScore;
             }
 
             // The old stakes are refunded first, so they count towards the new total.
-            if (totalCost <= mGold + newTotal)
+            if (totalCost <= mGold + oldTotal)
             {
                 // Example: gold 500, old bets 200, new bets 300 gives 500 + 200 - 300 = 400.
-                mGold = mGold + newTotal - totalCost;
+                mGold = mGold + oldTotal - totalCost;
                 for (int i = 0; i < mSlots.Length; ++i)
                 {
                     mSlots[i].TotalScore = slots[i];
@@ -189,7 +189,7 @@ public class LocalServer : IServer
         else
         {
             // Default wait between rounds; bonus rounds replace it with a longer one.
-            float waitTime = 22.0f;
+            float waitTime = GameConstants.ROUND_WAIT_TIME;
             switch (mState)
             {
                 case State.PLAY_ROUND:
@@ -214,7 +214,7 @@ public class LocalServer : IServer
                         {
                             mNtyEndRoundEventArgs.Users[0].UserId = 0;
                             uint totalBet = 0;
-                            for (int i = 0; i < 15; ++i)
+                            for (int i = 0; i < GameConstants.SLOT_COUNT; ++i)
                             {
                                 totalBet += mSlots[i].TotalScore;
                             }
@@ -245,7 +245,7 @@ public class LocalServer : IServer
                                 if (mNtyEndRoundEventArgs.BetUserCount > 0)
                                 {
                                     // Pays the drawn animal in all three colours.
-                                    for (int i = 0; i < 3; ++i)
+                                    for (int i = 0; i < GameConstants.COLOR_COUNT; ++i)
                                     {
                                         mNtyEndRoundEventArgs.Users[0].WinGold += GetSlotWin(mAnimals[mAnimalPointer].Type, (LightColor)(i + 1));
                                     }
@@ -256,7 +256,7 @@ public class LocalServer : IServer
                                 if (mNtyEndRoundEventArgs.BetUserCount > 0)
                                 {
                                     // Pays every animal in the drawn colour.
-                                    for (int i = 0; i < 4; ++i)
+                                    for (int i = 0; i < (int)AnimalType.ANIMAL_COUNT; ++i)
                                     {
                                         mNtyEndRoundEventArgs.Users[0].WinGold += GetSlotWin((AnimalType)(i + 1), mAnimals[mLightPointer].Color);
                                     }
@@ -320,13 +320,13 @@ public class LocalServer : IServer
         }
         for (int i = 0; i < mAnimals.Length; ++i)
         {
-            mAnimals[i].Color = (LightColor)(1 + mRandom.Next(3));
+            mAnimals[i].Color = (LightColor)(1 + mRandom.Next(GameConstants.COLOR_COUNT));
         }
-        for (int color = 0; color < 3; ++color)
+        for (int color = 0; color < GameConstants.COLOR_COUNT; ++color)
         {
-            for (int animal = 0; animal < 4; ++animal)
+            for (int animal = 0; animal < (int)AnimalType.ANIMAL_COUNT; ++animal)
             {
-                int slot = color * 4 + animal;
+                int slot = color * (int)AnimalType.ANIMAL_COUNT + animal;
                 // The upper bound of Next is most likely exclusive, as with System.Random; that
                 // depends on SectionalRandom.
                 mSlots[slot].Ratio = (uint)mRandom.Next(GameConstants.RATIO_RANGE[animal].Min, GameConstants.RATIO_RANGE[animal].Max);
@@ -363,9 +363,9 @@ public class LocalServer : IServer
     
     class TWheelTable
     {
-        public uint[] uzRate = new uint[15];
-        public LightColor[] uzColor = new LightColor[24];
-        public AnimalType[] uzAnimal = new AnimalType[24];
+        public uint[] uzRate = new uint[GameConstants.SLOT_COUNT];
+        public LightColor[] uzColor = new LightColor[GameConstants.TOTAL_ANIMAL_COUNT];
+        public AnimalType[] uzAnimal = new AnimalType[GameConstants.TOTAL_ANIMAL_COUNT];
     };
 
     private struct Animals
@@ -426,7 +426,7 @@ public class LocalServer : IServer
         RoundMode.NORMAL
     };
 
-    private uint mGold = 10000;
+    private uint mGold = GameConstants.OFFLINE_MODE_INITIAL_GOLD;
     private Countdown mStartTimer = new Countdown(2.0f);
 
     /// <summary>
@@ -545,8 +545,8 @@ public class LocalServer : IServer
 	    m_vecWheelTable.RemoveAt(iPt);
 	    
 	    // シャッフル
-	    for (int i = 0; i < 24; ++i) {
-		    int iNPt = mRandom.Next(24);
+	    for (int i = 0; i < GameConstants.TOTAL_ANIMAL_COUNT; ++i) {
+		    int iNPt = mRandom.Next(GameConstants.TOTAL_ANIMAL_COUNT);
 		    LightColor eTemp = rpWT.uzColor[i];
 		    rpWT.uzColor[i] = rpWT.uzColor[iNPt];
             rpWT.uzColor[iNPt] = eTemp;
@@ -619,10 +619,10 @@ public class LocalServer : IServer
         AnimalType uzType = GetAnimalType();
 
         // ランダムな位置を決める
-        int uzR = mRandom.Next(24);
+        int uzR = mRandom.Next(GameConstants.TOTAL_ANIMAL_COUNT);
         
         // そこから表を後ろ方向へ移動させ探し当てる
-        for (int uzR2 = uzR; uzR2 < 24; ++ uzR2) {
+        for (int uzR2 = uzR; uzR2 < GameConstants.TOTAL_ANIMAL_COUNT; ++ uzR2) {
             // Scanning forward from a random start picks a matching animal position; returns 0 if
             // the type is not on the wheel.
             if (mAnimals[uzR2].Type == uzType) {
@@ -650,12 +650,12 @@ public class LocalServer : IServer
         TWheelTable tWT = Fetch();
     
         // 色をセットする
-        for (int i = 0; i < 24; ++ i) {
+        for (int i = 0; i < GameConstants.TOTAL_ANIMAL_COUNT; ++ i) {
             mAnimals[i].Color = tWT.uzColor[i];
         }
         
         // 財布に倍数をセットする
-        for (int i = 0; i < 15; ++ i) {
+        for (int i = 0; i < GameConstants.SLOT_COUNT; ++ i) {
             mSlots[i].Ratio = tWT.uzRate[i];
             // Bets are cleared here, so stakes from the last round do not carry over.
             mSlots[i].TotalScore = 0;
@@ -666,7 +666,7 @@ public class LocalServer : IServer
         mAckBeginRoundEventArgs.Gold = mGold;
         mAckBeginRoundEventArgs.Money = mMoney;
         mAckBeginRoundEventArgs.Reward = mReward;
-        mAckBeginRoundEventArgs.Timeout = 30;
+        mAckBeginRoundEventArgs.Timeout = GameConstants.ROUND_PLAY_TIME;
         for (int i = 0; i < mAnimals.Length; ++i)
         {
             mAckBeginRoundEventArgs.LightArray[i] = mAnimals[i].Color;

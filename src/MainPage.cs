@@ -193,11 +193,11 @@ public class MainPage : MenuPage
     
     public override void ProcessMessage(NetMessage message)
     {
-        if(message.Command == 24579)
+        if(message.Command == NetMsgType.ID_TAckMsgGetRoomList)
         {
             Debug.Log(message.ToString()) ;
         }
-        else if(message.Command == 24587)
+        else if(message.Command == NetMsgType.ID_TAckMsgGetUserInfo)
         {
             // Copies the server's figures into the shared player record and into the first table
             // seat, then redraws labels and room access.
@@ -218,7 +218,7 @@ public class MainPage : MenuPage
             
             RefreshStatus() ;
         }
-        else if(message.Command == 24580)
+        else if(message.Command == NetMsgType.ID_TAckMsgLoginRoom)
         {
             Debug.Log(message.ToString());
             
@@ -235,11 +235,11 @@ public class MainPage : MenuPage
                 Debug.Log(string.Format("Errno:{0}", message.Errno));
             }
         }
-        else if(message.Command == 24581)
+        else if(message.Command == NetMsgType.ID_TAckMsgLogoutRoom)
         {
             Debug.Log(message.ToString());
         }
-        else if(message.Command == 24585)
+        else if(message.Command == NetMsgType.ID_TAckMsgGetAlms)
         {
             if(message.IsSuccess)
             {
@@ -306,7 +306,7 @@ public class MainPage : MenuPage
                 }
             }
         }
-        else if(message.Command == 24590)
+        else if(message.Command == NetMsgType.ID_TAckMsgGetUserCurrency)
         {
             RefreshStatus() ;   
         }
@@ -374,7 +374,7 @@ public class MainPage : MenuPage
         RewardLabel.text = GlobalData.Instance.PlayerInfo.Reward.ToString();
         
         // Rooms 1 to 4 map to RoomType values 1 to 4 and to RoomItems indexes 0 to 3.
-        for(int i = 0; i < 4; i++)
+        for(int i = 0; i < (int)RoomType.ROOM_TYPE_COUNT; i++)
         {
             RoomItems[i].SetRoomInfo(GlobalData.Instance.GetRoomInfo((RoomType)(i + 1)));
             // Gold is read back from the label just set by this method.

@@ -243,13 +243,13 @@ public class MenuManager : MonoBehaviour {
     {
         if (mEnabled)
         {
-            if (message.Command == 24578)
+            if (message.Command == NetMsgType.ID_TAckMsgLogoutGame)
             {
                 GlobalData.Instance.IsKickedOut = true;
                 NetworkManager.Instance.Disconnect();
                 MessageBox.Show("您的帐号在其它地方已登录，如果不是您本人操作，请联系我们！", DisconnectedMessageBox_Callback);
             }
-            else if (message.Command == 24590)
+            else if (message.Command == NetMsgType.ID_TAckMsgGetUserCurrency)
             {
                 TAckMsgGetUserCurrency msg = message as TAckMsgGetUserCurrency;
                 if (msg != null)

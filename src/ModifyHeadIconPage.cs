@@ -76,7 +76,7 @@ public class ModifyHeadIconPage : MenuPage {
     /// <param name="message">Message.</param>
     public override void ProcessMessage( NetMessage message )
     {
-		if (message.Command == 24586)
+		if (message.Command == NetMsgType.ID_TAckMsgChangeAvatar)
         {
             Debug.Log(message.ToString());
             if (message.IsSuccess)

@@ -1088,11 +1088,11 @@ public class TAckMsgLoginTable : NetMessage
 
     public uint uTimeOut;
 
-    public TNetForestHistory[] stzHistory = new TNetForestHistory[10];
+    public TNetForestHistory[] stzHistory = new TNetForestHistory[GameConstants.HISTORY_COUNT];
 
-    public uint[] Rate = new uint[15];
+    public uint[] Rate = new uint[GameConstants.SLOT_COUNT];
 
-    public LightColor[] Colors = new LightColor[24];
+    public LightColor[] Colors = new LightColor[GameConstants.TOTAL_ANIMAL_COUNT];
 
     public uint AnimalPosition;
 
@@ -1132,7 +1132,7 @@ public class TAckMsgLoginTable : NetMessage
         uUnknow = stream.ReadUInt16();
         uTimeOut = stream.ReadUInt32();
 
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < GameConstants.HISTORY_COUNT; i++)
         {
             stzHistory[i].Mode = (RoundMode)stream.ReadByte();
             stzHistory[i].Zhx = (ExtendMode)stream.ReadByte();
@@ -1151,12 +1151,12 @@ public class TAckMsgLoginTable : NetMessage
             stzHistory[i].Color = (LightColor)stream.ReadByte();
         }
 
-        for (int i = 0; i < 15; i++)
+        for (int i = 0; i < GameConstants.SLOT_COUNT; i++)
         {
             Rate[i] = stream.ReadByte();
         }
 
-        for (int i = 0; i < 24; i++)
+        for (int i = 0; i < GameConstants.TOTAL_ANIMAL_COUNT; i++)
         {
             Colors[i] = (LightColor)stream.ReadByte();
         }

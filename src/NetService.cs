@@ -438,7 +438,7 @@ public class NetService : MonoBehaviour
                 if (data != null)
                 {
                     int status = GetStatusCode(data);
-                    if (status == 1000)  // 成功
+                    if (status == (int)ErrorCode.NEC_SUCCESS)  // 成功
                     {
                         int email_valid = GetInt(data, "email_valid");
                         int cellphone_valid = GetInt(data, "cellphone_valid");
@@ -543,7 +543,7 @@ public class NetService : MonoBehaviour
                 if (data != null)
                 {
                     int status = GetStatusCode(data);
-                    if (status == 1000)  // 成功
+                    if (status == (int)ErrorCode.NEC_SUCCESS)  // 成功
                     {
                         JSONObject subData = data["userinfo"];
                         if (subData != null)
@@ -789,7 +789,7 @@ public class NetService : MonoBehaviour
         if (data != null)
         {
             int status = GetStatusCode(data);
-            if (status == 1000)  // 成功
+            if (status == (int)ErrorCode.NEC_SUCCESS)  // 成功
             {
                 messages = new List<Message>();
                 JSONObject subData = data["lists"];
@@ -797,20 +797,20 @@ public class NetService : MonoBehaviour
                 {
                     for (int i = 0; i < subData.list.Count; ++i)
                     {
-                        JSONObject object1 = subData[i];
-                        string title = WWW.UnEscapeURL(object1["title_list"].str);
-                        string manager = WWW.UnEscapeURL(object1["title"].str);
-                        string content = WWW.UnEscapeURL(object1["message"].str);
-                        string dateTime = object1["created"].str;
+                        JSONObject messageData = subData[i];
+                        string title = WWW.UnEscapeURL(messageData["title_list"].str);
+                        string manager = WWW.UnEscapeURL(messageData["title"].str);
+                        string content = WWW.UnEscapeURL(messageData["message"].str);
+                        string dateTime = messageData["created"].str;
 
-                        string id = object1["mid"].str;
-                        string status1 = object1["m_status"].str;
+                        string id = messageData["mid"].str;
+                        string statusText = messageData["m_status"].str;
                         int statusValue = 0;
-                        int.TryParse(status1, out statusValue);
+                        int.TryParse(statusText, out statusValue);
 
-                        uint tmpValue = 0;
-                        uint.TryParse(id, out tmpValue);
-                        messages.Add(new Message(tmpValue, title, content, manager, dateTime, statusValue == 0 ? false : true));
+                        uint messageId = 0;
+                        uint.TryParse(id, out messageId);
+                        messages.Add(new Message(messageId, title, content, manager, dateTime, statusValue == 0 ? false : true));
                     }
                 }
             }

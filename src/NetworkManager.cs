@@ -278,7 +278,7 @@ public class NetworkManager : MonoBehaviour
 
             // The first keep-alive goes out 20 seconds after connecting, then every 20 seconds,
             // driven by UpdateImpl.
-            mKeepAliveCountDown.Restart(20.0f, this.KeepAlive);
+            mKeepAliveCountDown.Restart(GameConstants.KEEP_ALIVE_INTERVAL, this.KeepAlive);
             
 
             if (OnConnectionSuccess != null)
@@ -378,7 +378,7 @@ public class NetworkManager : MonoBehaviour
     private void KeepAlive()
     {
         SendMessage(mKeepAliveMessage);
-        mKeepAliveCountDown.Restart(20.0f, KeepAlive);
+        mKeepAliveCountDown.Restart(GameConstants.KEEP_ALIVE_INTERVAL, KeepAlive);
     }
 
     private void CallBackMethod(System.IAsyncResult ar)

@@ -32,7 +32,7 @@ public class OnlineServer : IServer
     {
         mPayGameExMessage.Clear();
         // Copies exactly 15 entries, so slots needs at least 15 elements or this throws.
-        for (int i = 0; i < 15; ++i) {
+        for (int i = 0; i < GameConstants.SLOT_COUNT; ++i) {
             mPayGameExMessage.Chips[i] = slots[i];
         }
 

@@ -76,7 +76,7 @@ public class PlayerListPanel : MonoBehaviour
     public void RefreshPlayerList()
     {
         // The table has six chairs, numbered 1 to 6 and matching Items[0] to Items[5].
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < GameConstants.MAX_USER_PER_TABLE; ++i)
         {
             GameUserInfo info = GlobalData.Instance.TableInfo.GetUserAt(i + 1);
             if (info != null && !info.IsEmpty && !string.IsNullOrEmpty(info.Nickname))

@@ -132,7 +132,7 @@ public class RechargePage : MenuPage
 
     public override void ProcessMessage(NetMessage message)
     {
-        if (message.Command == 24587)
+        if (message.Command == NetMsgType.ID_TAckMsgGetUserInfo)
         {
 			TAckMsgGetUserInfo msg = message as TAckMsgGetUserInfo;
 			GlobalData.Instance.PlayerInfo.SetGold(msg.Gold); //改变了金币值，通过GetGold()方法获取真实玩家金币

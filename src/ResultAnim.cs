@@ -110,24 +110,24 @@ public class ResultAnim : MonoBehaviour
         if (mCharacters == null)
         {
             Vector3 angle = Vector3.zero;
-            mCharacters = new Character[24];
-            for (int i = 0; i < 24; ++i)
+            mCharacters = new Character[GameConstants.TOTAL_ANIMAL_COUNT];
+            for (int i = 0; i < GameConstants.TOTAL_ANIMAL_COUNT; ++i)
             {
                 // ANIMAL_ORDERS gives the type at each ring slot; AnimalType values start at 1, so
                 // the prefab index is the type minus 1.
                 AnimalType type = GameConstants.ANIMAL_ORDERS[i];
     
-                GameObject savedObject = (GameObject)GameObject.Instantiate(CharacterPrefabs[(int)type - 1]);
-                mCharacters[i].Controller = savedObject.GetComponent<AnimalController>();
+                GameObject characterObject = (GameObject)GameObject.Instantiate(CharacterPrefabs[(int)type - 1]);
+                mCharacters[i].Controller = characterObject.GetComponent<AnimalController>();
                 // Win-animation events go back to this object, which handles On_AnimalWinAnimDone.
                 mCharacters[i].Controller.EventReceiver = gameObject;
     
-                savedObject.transform.parent = CharacterRoot;
-                savedObject.transform.localPosition = Vector3.zero;
+                characterObject.transform.parent = CharacterRoot;
+                characterObject.transform.localPosition = Vector3.zero;
                 // The ring has 24 slots of 15 degrees each: slot 0 is at 0 degrees and slot 23 is
                 // at 345.
-                angle.y = i * 15;
-                savedObject.transform.localEulerAngles = angle;
+                angle.y = i * GameConstants.ANGLE_PER_ANIMAL;
+                characterObject.transform.localEulerAngles = angle;
                 
                 mCharacters[i].Type = type;
             }
@@ -147,10 +147,10 @@ public class ResultAnim : MonoBehaviour
         if (mCharacters != null)
         {
             lightPointer = lightPointer - 1;
-            mPointerAngle.y = lightPointer * 15;
+            mPointerAngle.y = lightPointer * GameConstants.ANGLE_PER_ANIMAL;
             PointerRoot.localEulerAngles = mPointerAngle;
             
-            float animalAngle = (animalPointer - 1) * 15;
+            float animalAngle = (animalPointer - 1) * GameConstants.ANGLE_PER_ANIMAL;
             mCharactersRootAngle.y = mPointerAngle.y - animalAngle;
             CharacterRoot.localEulerAngles = mCharactersRootAngle;
 
@@ -170,13 +170,13 @@ public class ResultAnim : MonoBehaviour
         mResultCharacters = new GameObject[ResultCharacterPrefabs.Length];
         for (int i = 0; i < mResultCharacters.Length; ++i)
         {
-            GameObject saved = (GameObject)GameObject.Instantiate(ResultCharacterPrefabs[i]);
-            AnimEventDispatcher dispatcher = saved.GetComponent<AnimEventDispatcher>();
-            mResultCharacters[i] = saved;
+            GameObject resultCharacter = (GameObject)GameObject.Instantiate(ResultCharacterPrefabs[i]);
+            AnimEventDispatcher dispatcher = resultCharacter.GetComponent<AnimEventDispatcher>();
+            mResultCharacters[i] = resultCharacter;
             
             dispatcher.Target = gameObject;
-            saved.transform.parent = ResultAnimRoot;
-            saved.SetActiveRecursively(false);
+            resultCharacter.transform.parent = ResultAnimRoot;
+            resultCharacter.SetActiveRecursively(false);
         }
     }
 
@@ -271,12 +271,12 @@ public class ResultAnim : MonoBehaviour
     {
         if (mResultCount > 0)
         {
-            float pointerTarget = (mRoundResult.LightPosition[mRoundResult.AnimalCount - mResultCount] - 1) * 15;
+            float pointerTarget = (mRoundResult.LightPosition[mRoundResult.AnimalCount - mResultCount] - 1) * GameConstants.ANGLE_PER_ANIMAL;
 
             PointerSpeed.Start(pointerTarget);
 
             AnimalSpeed.Start(pointerTarget
-                - (mRoundResult.AnimalPosition[mRoundResult.AnimalCount - mResultCount] - 1) * 15);
+                - (mRoundResult.AnimalPosition[mRoundResult.AnimalCount - mResultCount] - 1) * GameConstants.ANGLE_PER_ANIMAL);
         }
     }
     

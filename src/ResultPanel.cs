@@ -12,7 +12,7 @@ public class ResultPanel : MonoBehaviour {
 	public Vector3 InitialPosition = new Vector3(0f, 640f, 0f);
 	private Countdown mWaitCountdown = new Countdown(3f);
 	private ResultIconGroup mCurrentIconGroup;
-	private ResultPlayerItem[] mAvailableItems = new ResultPlayerItem[6];
+	private ResultPlayerItem[] mAvailableItems = new ResultPlayerItem[GameConstants.MAX_USER_PER_TABLE];
 	private int mCurrentPlayerItem;
 	private int mPlayerItemCount;
 	private void Awake() {
@@ -82,7 +82,7 @@ public class ResultPanel : MonoBehaviour {
 			PlayerInfo playerInfo = GlobalData.Instance.PlayerInfo;
 			// Seats are 1-based in the table, so seat i + 1 drives PlayerItems[i]; mAvailableItems
 			// holds at most 6.
-			for (int i = 0; i < 6; ++i) {
+			for (int i = 0; i < GameConstants.MAX_USER_PER_TABLE; ++i) {
 				GameUserInfo user = GlobalData.Instance.TableInfo.GetUserAt(i + 1);
 				if ((user != null) && !user.IsEmpty) {
 					TAckMsgEndRound.UserResult ur = result.GetUserResultById(user.UserId);

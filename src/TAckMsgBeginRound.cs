@@ -7,10 +7,10 @@ public class TAckMsgBeginRound : NetMessage
     public uint Money;
     public uint Reward;
     public uint Timeout;
-    public uint[] TotalTypeChip = new uint[15];
-    public uint[] TotalTypeChipFake = new uint[15];
-    public uint[] Rate = new uint[15];
-    public LightColor[] LightArray = new LightColor[24];
+    public uint[] TotalTypeChip = new uint[GameConstants.SLOT_COUNT];
+    public uint[] TotalTypeChipFake = new uint[GameConstants.SLOT_COUNT];
+    public uint[] Rate = new uint[GameConstants.SLOT_COUNT];
+    public LightColor[] LightArray = new LightColor[GameConstants.TOTAL_ANIMAL_COUNT];
     
     public override ushort Command
     {
@@ -46,7 +46,7 @@ public class TAckMsgBeginRound : NetMessage
             TotalTypeChipFake[i] = 0;
             Rate[i] = 0;
         }
-        for (int i = 0; i < 24; i++)
+        for (int i = 0; i < GameConstants.TOTAL_ANIMAL_COUNT; i++)
         {
             LightArray[i] = LightColor.INVALID;
         }
@@ -78,7 +78,7 @@ public class TAckMsgBeginRound : NetMessage
             // Each rate occupies one byte on the wire, although it is stored as a uint.
             Rate[i] = stream.ReadByte();
         }
-        for (int i = 0; i < 24; i++)
+        for (int i = 0; i < GameConstants.TOTAL_ANIMAL_COUNT; i++)
         {
             LightArray[i] = (LightColor)stream.ReadByte();
         }

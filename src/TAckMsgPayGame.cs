@@ -6,9 +6,9 @@ public class TAckMsgPayGame : NetMessage
     public uint Gold;
     public uint Money;
     public uint Reward;
-    public uint[] Slot = new uint[15];
-    public uint[] Total = new uint[15];
-    public uint[] TotalFake = new uint[15];
+    public uint[] Slot = new uint[GameConstants.SLOT_COUNT];
+    public uint[] Total = new uint[GameConstants.SLOT_COUNT];
+    public uint[] TotalFake = new uint[GameConstants.SLOT_COUNT];
     
     public override ushort Command
     {

@@ -10,9 +10,9 @@ public class TNtyMsgPayGame : NetMessage
     public int Gold;
     public int Money;
     public int Reward;
-    public uint[] Slot = new uint[15];
-    public uint[] Total = new uint[15];
-    public uint[] TotalFake = new uint[15];
+    public uint[] Slot = new uint[GameConstants.SLOT_COUNT];
+    public uint[] Total = new uint[GameConstants.SLOT_COUNT];
+    public uint[] TotalFake = new uint[GameConstants.SLOT_COUNT];
 
     public override ushort Command
     {

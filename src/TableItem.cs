@@ -97,7 +97,7 @@ public class TableItem : MonoBehaviour {
     {
         bool hasAnEmptyChair = false;
 
-        if (TableInfoData.uTableUserCount < 6)
+        if (TableInfoData.uTableUserCount < GameConstants.MAX_USER_PER_TABLE)
         {
             hasAnEmptyChair = true;
         }

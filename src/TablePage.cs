@@ -115,7 +115,7 @@ public class TablePage : MenuPage {
         TReqMsgGetTableList message = new TReqMsgGetTableList();
         message.uRoomId       = GlobalData.Instance.Room.RoomId;
         // Always asks the server for 4 tables.
-        message.uTableCount   = 4;    //桌子个数
+        message.uTableCount   = GameConstants.REQUEST_TABLE_COUNT;    //桌子个数
         NetworkManager.Instance.SendMessage(message);
     }
 
